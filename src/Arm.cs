@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// Points a shooter's arm at the player within the enemy's angle limits.
+/// </summary>
+public class Arm : MonoBehaviour
+{
+    GameObject head;
+    ShootingEnemy en;
+
+
+    private void Awake()
+    {
+        // The arm's parent must carry ShootingEnemy.
+        head = transform.parent.gameObject;
+
+        en = head.GetComponent<ShootingEnemy>();
+    }
+
+    private void Update()
+    {       
+        // For a player on the left, the angle is measured from the left direction; otherwise the
+        // arm is flipped 180 degrees about y and measured from the right, negated so the clamp
+        // range applies the same way on both sides.
+        if (PlayerController.instance.transform.position.x < transform.position.x)
+        {
+            transform.rotation = Quaternion.Euler(0, 0, Mathf.Clamp(CalculateAngleLinear(), en.minAngle, en.maxAngle));
+        }
+        else
+        {
+            transform.rotation = Quaternion.Euler(0, 180, Mathf.Clamp( -RightCalculateAngleLinear(),  en.minAngle, en.maxAngle));
+        }
+    }
+
+    public void Shoot()
+    {
+        head.GetComponent<ShootingEnemy>().StartShoot();
+    }
+
+    float RightCalculateAngleLinear()
+    {
+        Vector2 v2 = (Vector2)(PlayerController.instance.transform.position - transform.position);
+        return Vector2.SignedAngle(Vector2.right, v2);
+    }
+
+    float CalculateAngleLinear()
+    {
+        Vector2 v2 = (Vector2)(PlayerController.instance.transform.position - transform.position);
+        return Vector2.SignedAngle(Vector2.left,v2);
+    }
+}
