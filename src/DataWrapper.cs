@@ -131,6 +131,13 @@ public class DataWrapper : MonoBehaviour
 
         SaveToFile(newSave);
         LoadFromFile();
+        if(SpriteChanger.instance != null)
+        {
+            SpriteChanger.instance.lastSantaIndex = DataContainer.lastSantaIndex;
+            SpriteChanger.instance.lastSledgeIndex = DataContainer.lastSledgeIndex;
+            SpriteChanger.instance.lastSetIndex = DataContainer.lastSetIndex;
+            SpriteChanger.instance.setEquipped = DataContainer.setEquipped;
+        }
         PlayerPrefs.DeleteAll();
     }
 

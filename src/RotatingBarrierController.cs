@@ -2,7 +2,7 @@ using UnityEngine;
 
 
 /// <summary>
-/// A barrier that spins around its centre and explodes once health drops below zero.
+/// A barrier that spins around its centre and explodes once health drops to zero.
 /// </summary>
 public class RotatingBarrierController : BarrierController
 {
@@ -34,8 +34,7 @@ public class RotatingBarrierController : BarrierController
         // Angle in degrees grows with t; e.g. rotationSpeed 90 is a quarter turn per second.
         transform.rotation = Quaternion.Euler(0, 0, t * rotationSpeed);
 
-        // Strictly below zero, so a barrier left at exactly zero health does not die here.
-        if (health < 0 && !isDead)
+        if (health <= 0 && !isDead)
         {                    
             isDead = true;
             // Removes the first four children, but only when there are at least four.
