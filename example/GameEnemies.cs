@@ -5,6 +5,8 @@ using UnityEngine;
 // turret 40, helicopter 50.
 public static partial class GameScene
 {
+    static GameObject spark;
+
     static void BuildEnemies()
     {
         GameObject enemyShot = Shot("EnemyShot", true);
@@ -45,6 +47,10 @@ public static partial class GameScene
         for (int i = 0; i < Difficulties; i++)
             mines.difficultyGroups[i] = new MineSpawner.DifficultyGroup { name = "D" + i, minNumber = 1, maxNumber = 3, spawnDelay = 0.8f, mineDamage = 1, mineHealth = 1 + i / 2, mineFrequency = 2f, mineHorizontalSpeed = 4f, mineAward = 15f, chargeChance = 0.25f, chargeSpeed = 5f };
 
+        // the lasers' spark where they touch something
+        spark = Prefab("LaserSpark");
+        Sprite(spark, "LaserSpark");
+        spark.AddComponent<LaserDamageController>();
         BarrierSpawnerController barriers = Root("BarrierSpawnerController").AddComponent<BarrierSpawnerController>();
         barriers.barriers = new[] { Barrier("Barrier", false), Barrier("ChargeBarrier", true), RotatingBarrier() };
         barriers.minDistanceX = 17f;
@@ -203,7 +209,7 @@ public static partial class GameScene
         go.tag = "Enemy";
         BarrierMachineController top = Machine("TopMachine", go.transform, 2f);
         BarrierMachineController bottom = Machine("BottomMachine", go.transform, -2f);
-        LaserController laser = Laser("Laser", go.transform, 0f, 3.2f, 0.3f);
+        LaserController laser = Laser("Laser", go.transform, 0f, 3.2f);
         BarrierController barrier = charge ? go.AddComponent<ChargeBarrierController>() : go.AddComponent<BarrierController>();
         barrier.topMachine = top;
         barrier.bottomMachine = bottom;
@@ -222,10 +228,8 @@ public static partial class GameScene
         Box(go, 1f, 1f);
         Sprite(Child("MachineA", go.transform, 0f, 2f), "Machine");
         Sprite(Child("MachineB", go.transform, 0f, -2f), "Machine");
-        LaserController a = Laser("LaserA", go.transform, 0f, 2.5f, 0.3f);
-        LaserController b = Laser("LaserB", go.transform, 0f, 2.5f, 0.3f);
-        a.transform.localPosition = new Vector3(0f, 1.25f, 0f);
-        b.transform.localPosition = new Vector3(0f, -1.25f, 0f);
+        LaserController a = Laser("LaserA", go.transform, 1.25f, 2.5f);
+        LaserController b = Laser("LaserB", go.transform, -1.25f, 2.5f);
         go.AddComponent<Animator>();
         RotatingBarrierController barrier = go.AddComponent<RotatingBarrierController>();
         barrier.lasers = new[] { a, b };
@@ -244,15 +248,12 @@ public static partial class GameScene
         return go.AddComponent<BarrierMachineController>();
     }
 
-    static LaserController Laser(string name, Transform parent, float y, float h, float w)
+    static LaserController Laser(string name, Transform parent, float y, float h)
     {
         GameObject go = Child(name, parent, 0f, y);
         Sprite(go, "Laser");
-        Box(go, w, h);
+        Box(go, 0.3f, h);
         LaserController laser = go.AddComponent<LaserController>();
-        GameObject spark = Prefab("LaserSpark");
-        Sprite(spark, "LaserSpark");
-        spark.AddComponent<LaserDamageController>();
         laser.damageEffect = spark;
         return laser;
     }

@@ -37,7 +37,6 @@ public static partial class GameScene
         camera.orthographicSize = 5f;
         cam.AddComponent<BlurOptimized>().enabled = false;
         view = cam.transform;
-        if (System.Environment.GetEnvironmentVariable("GAME_DEBUG") != null) cam.AddComponent<GameDebug>();
         WakeShield();
 
         BuildWorld();
@@ -50,6 +49,8 @@ public static partial class GameScene
         roots = null;
         holder = null;
         view = null;
+        skipButton = null;
+        spark = null;
     }
 
     /// <summary>
@@ -180,12 +181,11 @@ public static partial class GameScene
         return r;
     }
 
-    static BoxCollider2D Box(GameObject go, float w, float h, bool trigger = true)
+    static void Box(GameObject go, float w, float h)
     {
         BoxCollider2D c = go.AddComponent<BoxCollider2D>();
         c.size = new Vector2(w, h);
-        c.isTrigger = trigger;
-        return c;
+        c.isTrigger = true;
     }
 
     static Rigidbody2D Body(GameObject go, float gravity = 0f)
@@ -219,8 +219,7 @@ public static partial class GameScene
 
     static Button Press(string name, Transform parent, System.Action onClick, bool active = true)
     {
-        GameObject go = Picture(name, parent, name + "Button", active).gameObject;
-        Button b = go.AddComponent<Button>();
+        Button b = Ui(name, parent, active).AddComponent<Button>();
         if (onClick != null)
             b.onClick.AddListener(onClick);
         return b;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -43,13 +44,15 @@ public static partial class GameScene
         GameObject panel = Ui("PausePanel", pauseGo.transform, false);
         Image shade = Picture("Shade", panel.transform, "Shade");
         Button menu = Press("Menu", panel.transform, () => sceneController.Load("1. Main Menu"));
-        foreach (Graphic g in new Graphic[] { shade, menu.GetComponent<Image>() })
-            g.color = new Color(1f, 1f, 1f, 0f);
+        Image menuImage = menu.gameObject.AddComponent<Image>();
+        menuImage.sprite = new Sprite { name = "Menu" };
+        shade.color = menuImage.color = new Color(1f, 1f, 1f, 0f);
         GamePause pause = pauseGo.AddComponent<GamePause>();
-        pause.elemenets = new System.Collections.Generic.List<GameObject> { shade.gameObject, menu.gameObject };
+        pause.elemenets = new List<GameObject> { shade.gameObject, menu.gameObject };
         Press("Pause", hud.transform, pause.PauseOnOff);
 
-        // death menu: revive 0 title, 1 countdown, 2 coins (its cost inside), 3 ad, 4 faster; retry
+        // death menu: revive 0 a title (never shown again), 1 the countdown, 2 coins (its cost
+        // inside), 3 the ad, 4 faster; retry
         GameObject deathGo = Ui("DeathMenu", canvas);
         DeathMenu death = deathGo.AddComponent<DeathMenu>();
         death.sceneController = sceneController;
@@ -57,12 +60,10 @@ public static partial class GameScene
         Text countdown = Label("Countdown", deathGo.transform, "", false);
         death.text = countdown;
         Button revive = Press("Revive", deathGo.transform, () => GameController.instance.Revive(), false);
-        death.coinsButton = revive;
         death.coinsRevive = Label("ReviveCost", revive.transform, "");
         Button ad = Press("ReviveAd", deathGo.transform, null, false);
         ad.gameObject.AddComponent<AdScript>().IsGame = true;
-        death.adsButton = ad;
-        death.revive = new System.Collections.Generic.List<GameObject>
+        death.revive = new List<GameObject>
         {
             Label("ReviveTitle", deathGo.transform, "Revive?", false).gameObject,
             countdown.gameObject,
@@ -70,7 +71,7 @@ public static partial class GameScene
             ad.gameObject,
             Press("Faster", deathGo.transform, death.SpeedUpTime, false).gameObject,
         };
-        death.retry = new System.Collections.Generic.List<GameObject>
+        death.retry = new List<GameObject>
         {
             Press("Retry", deathGo.transform, death.UseButtonBuy, false).gameObject,
         };
@@ -83,7 +84,7 @@ public static partial class GameScene
         gaugeImage.color = qteTimer.color = new Color(1f, 1f, 1f, 0f);
         GaugeBarController gauge = gaugeImage.gameObject.AddComponent<GaugeBarController>();
         gauge.timer = qteTimer;
-        qte.elements = new System.Collections.Generic.List<GameObject> { gaugeImage.gameObject, qteTimer.gameObject };
+        qte.elements = new List<GameObject> { gaugeImage.gameObject, qteTimer.gameObject };
         qte.tapButton = Press("Tap", qte.transform, gauge.IncreaseTap, false).gameObject;
 
         skipButton = Press("Skip", canvas, () => HyperChase.instance.SkipMoonScene(), false).gameObject;
@@ -111,7 +112,7 @@ public static partial class GameScene
         GameObject black = Picture("BlackScreen", canvas, "Black", false).gameObject;
         black.AddComponent<BlackScreen>();
         GameCanvas gameCanvas = canvas.gameObject.AddComponent<GameCanvas>();
-        gameCanvas.elements = new System.Collections.Generic.List<GameObject> { hud };
+        gameCanvas.elements = new List<GameObject> { hud };
         gameCanvas.blackScreen = black.GetComponent<BlackScreen>();
 
         // score popups: child 0 the text; the clip ends with DestroySelf

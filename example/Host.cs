@@ -346,6 +346,8 @@ public static class Game
         s.AppendLine("buttons: " + string.Join(", ", buttons));
         if (music != null)
             s.AppendLine("music: " + (music.isPlaying && music.lastPlayed != null ? music.lastPlayed.name : "none") + " volume " + Num(music.volume));
+        if (ShieldController.instance != null && ShieldController.instance.gameObject.activeInHierarchy)
+            s.AppendLine("shield " + ShieldController.instance.currentNumberOfElves + " elves");
         foreach (GameObject player in GameObject.FindGameObjectsWithTag("Player"))
         {
             PlayerController pc = player.GetComponent<PlayerController>();

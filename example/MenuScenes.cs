@@ -20,6 +20,8 @@ public static class MenuScenes
         wrapper.defaultData = Game.defaultData;
         wrapper.defaultStat = Game.defaultStats;
         wrapper.defaultStory = Game.defaultStory;
+        // Persistent with DataWrapper, and not on the Player, which the shop switches off.
+        wrapperGo.AddComponent<SantaTransition>();
         wrapperGo.SetActive(true);
 
         GameObject musicGo = Game.Root("MusicManager");
@@ -33,6 +35,7 @@ public static class MenuScenes
         music.comic2 = new AudioClip { name = "comic2", length = 30f };
         music.comic3 = new AudioClip { name = "comic3", length = 30f };
         music.comic4 = new AudioClip { name = "comic4", length = 30f };
+        music.volumePerFrame = 0.2f;
         // Play On Awake with the menu track
         source.clip = music.menu;
         source.loop = true;

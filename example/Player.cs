@@ -4,7 +4,7 @@ using UnityEngine;
 /// The persistent Player, built in "1. Main Menu" (on every menu load; a duplicate removes itself).
 /// Layout the scripts rely on:
 ///   root "Player", tag Player: Rigidbody2D (gravityScale 0), PlayerController and SwipeController
-///     (both disabled, as the menu keeps them; the scene loads switch them), SantaTransition
+///     (both disabled, as the menu keeps them; SantaTransition, on the DataWrapper object, switches them)
 ///   child 0 "SpriteChanger": SpriteChanger; its children are the equipped product clones, the set or
 ///     the santa first and the sledge second (SpriteChanger replaces them as it likes)
 ///   child 1 "Bomb": Animator, BombController
@@ -25,7 +25,6 @@ public static class Player
         player.AddComponent<Rigidbody2D>().gravityScale = 0f;
         player.AddComponent<PlayerController>().enabled = false;
         player.AddComponent<SwipeController>().enabled = false;
-        player.AddComponent<SantaTransition>();
 
         GameObject changer = Game.Child("SpriteChanger", player);
         changer.AddComponent<SpriteChanger>();

@@ -131,6 +131,7 @@ public class GameController : MonoBehaviour {
                 RockChoosing();
             } else {
                 CalculateScorePerDistance();
+                BestScoreUpdate();
                 if (isSpeedControl) {
                     SpeedControl();
                 }

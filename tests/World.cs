@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Each test starts from a fresh engine and a fresh save folder.
@@ -13,6 +14,47 @@ public abstract class World : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", saveFolder);
         Host.Reset();
+    }
+
+    /// <summary>Runs the example's command lines; a click that finds no button to press fails the test.</summary>
+    protected static void Run(params string[] lines)
+    {
+        TextWriter console = Console.Out;
+        StringWriter said = new StringWriter();
+        Console.SetOut(said);
+        try
+        {
+            foreach (string line in lines)
+                Game.Run(line);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal("", said.ToString());
+    }
+
+    /// <summary>What the scripts write to standard error while it runs (Debug.Log, analytics, OpenURL).</summary>
+    protected static string Logged(Action action)
+    {
+        TextWriter error = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetError(error);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>The first live object of that name.</summary>
+    protected static GameObject Named(string name)
+    {
+        return Host.Objects().Find(go => go.name == name);
     }
 
     public void Dispose()
