@@ -34,8 +34,10 @@ namespace UnityEngine.UI
 
 			public void Invoke()
 			{
+				// As in Unity, a listener's exception is logged and the other listeners still run.
 				foreach (Action call in listeners.ToArray())
-					call();
+					try { call(); }
+					catch (Exception e) { Console.Error.WriteLine(e); }
 			}
 		}
 

@@ -17,15 +17,17 @@ public class MenuJobTests : World
     static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     [Fact]
-    public void Job1_ProgressIsSavedOnPauseLoadedAtStartAndATamperedSaveIsIgnored()
+    public void Job1_ProgressIsSavedOnPauseAndQuitLoadedAtStartAndATamperedSaveIsIgnored()
     {
         Game.Boot();
         Data.SetMoney(1234);
-        Data.upgradeInfo.upgrades[2].currentLevel = 3;
         Host.Pause(true);
-
         Game.Boot();
         Assert.Equal(1234, Data.GetMoney());
+
+        Data.upgradeInfo.upgrades[2].currentLevel = 3;
+        Run("quit");
+        Game.Boot();
         Assert.Equal(3, Data.upgradeInfo.upgrades[2].currentLevel);
 
         string file = Path.Combine(saveFolder, "save.ccd");

@@ -28,6 +28,7 @@ public class ShopJobTests : World
         Assert.True(Data.sets.products[0].isBought);
         Assert.Equal(500, Data.GetMoney());
         Assert.Equal(1, Data.lastSantaIndex);
+        Assert.Equal(0, Data.lastSetIndex);
         Assert.Contains("wearing RedFish_Set", Game.Screen());
     }
 

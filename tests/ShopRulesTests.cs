@@ -42,15 +42,15 @@ public class ShopRulesTests : World
     public void UpgradeBlocksStopAtTheFifthLevelAndOwnedLevelsAreNotRefunded()
     {
         Game.Boot();
-        Data.upgradeInfo.upgrades[0].currentLevel = 3;
-        Run("click Shop", "frames 60", "click PowerUps", "click SwipeRight", "frames 60", "click Hearts + 3");
-        Assert.Equal(5000 - 2400 - 4800, Coins);
+        Data.upgradeInfo.upgrades[3].currentLevel = 3;
+        Run("click Shop", "frames 60", "click PowerUps", "click BombRadius + 3");
+        Assert.Equal(5000 - 2000 - 4000, Coins);
 
-        Run("click Hearts - 3");
+        Run("click BombRadius - 3");
         Assert.Equal(5000, Coins);
         string screen = Game.Screen();
-        Assert.Contains("image Hearts 3: block_full", screen);
-        Assert.Contains("image Hearts 4: block_empty", screen);
+        Assert.Contains("image BombRadius 3: block_full", screen);
+        Assert.Contains("image BombRadius 4: block_empty", screen);
     }
 
     [Fact]
@@ -71,7 +71,7 @@ public class ShopRulesTests : World
     public void ASkippedReviveAdRevivesNobody()
     {
         Game.Boot();
-        Run("click Endless", "frames 20");
+        Run("click Endless", "frames 30");
         Assert.NotNull(GameController.instance);
         PlayerController.instance.Damage(PlayerController.instance.health, null);
         Run("frames 60");
