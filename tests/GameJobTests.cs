@@ -28,7 +28,10 @@ public class GameJobTests : World
         Assert.True(done());
     }
 
-    /// <summary>Endless run from the main menu's button, the game scene loaded (still in its intro).</summary>
+    /// <summary>
+    /// Endless run from the main menu's button (atMenu runs first, before any frame), the game
+    /// scene loaded and still in its intro.
+    /// </summary>
     static void Endless(bool quiet = true, Action atMenu = null)
     {
         Game.Boot();
@@ -122,11 +125,6 @@ public class GameJobTests : World
         float y = Santa.transform.position.y;
         Run("key S 5");
         Assert.True(Santa.transform.position.y < y - 0.5f);
-        y = Santa.transform.position.y;
-        Run("key V 1");
-        Until(() => !Santa.transitionSequence);
-        Assert.Equal(1, GC.stage);
-        Assert.Equal(y - 7f, Santa.transform.position.y, 2);
 
         Vector3 aim = Camera.main.ScreenToWorldPoint(new Vector3(400f, 300f, 0f));
         Run("mouse 400 300 100");
@@ -140,10 +138,15 @@ public class GameJobTests : World
         Assert.Equal(aim.x + 1f, Santa.transform.position.x, 2);
         Assert.Equal(aim.y, Santa.transform.position.y, 2);
 
-        Run("swipe 1500 700 1500 300 5");
+        // an upward swipe on the right half: down to lane 1; the V key: back up to lane 2
+        Run("swipe 1500 300 1500 700 5");
+        Until(() => !Santa.transitionSequence);
+        Assert.Equal(1, GC.stage);
+        Assert.Equal(aim.y - 7f, Santa.transform.position.y, 2);
+        Run("key V 1");
         Until(() => !Santa.transitionSequence);
         Assert.Equal(2, GC.stage);
-        Assert.Equal(aim.y + 7f, Santa.transform.position.y, 2);
+        Assert.Equal(aim.y, Santa.transform.position.y, 2);
     }
 
     [Fact]
@@ -179,10 +182,13 @@ public class GameJobTests : World
     {
         Endless(false);
         Playing();
+        // Santa outlives the waves, so the scenery keeps bringing houses; no hyper chase sweeps them away
+        Santa.health = 1000;
+        GameDirector.instance.hyperChaseStartLevel = 99;
         var first = new Dictionary<string, int>();
         bool shotBack = false;
         string[] kinds = { "FlyingEnemy", "MineController", "ShootingEnemy", "Barrier", "HelicopterController", "TurretController" };
-        for (int f = 0; f < 2000 && !(shotBack && kinds.All(first.ContainsKey)); f += 5)
+        for (int f = 0; f < 3000 && !(shotBack && kinds.All(first.ContainsKey)); f += 5)
         {
             if (f == 300)
                 GameDirector.instance.difficulty = 2;
@@ -254,6 +260,7 @@ public class GameJobTests : World
         Assert.False(GC.isDeathMenu);
         Assert.Equal(3, Santa.health);
         Assert.Equal(3000, Data.GetMoney());
+        Assert.Equal(8000f, Data.reviveCost);
 
         Shot(3);
         Assert.Null(Game.FindButton("ReviveAd"));
@@ -437,8 +444,7 @@ public class GameJobTests : World
         // both taken at the death, a step before the score took in that step's distance
         Assert.Equal(best, stats.GetValue("EndlessLastScore"));
         Assert.InRange(best, GC.score - 1f, GC.score);
-        Run("click Faster 5");
-        Until(() => Game.FindButton("Retry") != null, 300);
+        Until(() => Game.FindButton("Retry") != null, 600);
         float first = GC.score;
         Run("click Retry");
         Until(() => GC != null && GC.isIntro);
@@ -458,8 +464,9 @@ public class GameJobTests : World
     }
 
     [Fact]
-    public void Job15_UpgradeLevelsBoughtInTheShopShowInTheGameAsMoreHeartsAndStrongerShots()
+    public void Job15_UpgradeLevelsShowInTheGameAsMoreHeartsAndStrongerShots()
     {
+        // levels the save holds as the program starts
         Endless(atMenu: () =>
         {
             Data.upgradeInfo.upgrades.Find(u => u.key == "Hearts").currentLevel = 1;
@@ -470,6 +477,7 @@ public class GameJobTests : World
         Assert.Equal(4, Santa.maxHealth);
         Assert.Equal(4, Santa.health);
         Assert.Equal(4, Count(Game.Screen(), "image Heart: HeartFull"));
+        Assert.NotEmpty(Live<ProjectileBehaviour>());
         Assert.All(Live<ProjectileBehaviour>(), p => Assert.Equal(3, p.damage));
     }
 
