@@ -68,8 +68,14 @@ public class ShopRulesTests : World
     }
 
     [Fact]
-    public void ASkippedReviveAdRevivesNobody()
+    public void ASkippedOrFailedAdGivesNothing()
     {
+        Game.Boot();
+        Run("click Shop", "frames 20", "click Candy");
+        Advertisement.nextResult = ShowResult.Failed;
+        Logged(() => Run("click FreeCoins"));
+        Assert.Equal(5000, Data.GetMoney());
+
         Game.Boot();
         Run("click Endless", "frames 30");
         Assert.NotNull(GameController.instance);
