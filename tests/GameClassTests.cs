@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,26 +10,6 @@ using Xunit;
 /// </summary>
 public class GameClassTests : World
 {
-    /// <summary>
-    /// Endless run from the main menu, past the intro, the Player in its lane. The waves and gifts
-    /// stay off, the Player holds fire and the distance adds no score, so only the test's own
-    /// enemy acts and the score moves by awards alone.
-    /// </summary>
-    static void InGame()
-    {
-        Game.Boot();
-        Game.Run("click Endless");
-        for (int i = 0; i < 500 && SceneManager.GetActiveScene().name != "3. Game"; i++)
-            Host.Frames(1);
-        GameDirector.instance.enabled = false;
-        PowerUpManager.instance.enabled = false;
-        for (int i = 0; i < 500 && (GameController.instance.isIntro || PlayerController.instance.transitionSequence); i++)
-            Host.Frames(1);
-        Assert.False(GameController.instance.isIntro);
-        GameController.instance.isShooting = false;
-        GameController.instance.scorePerDistance = 0f;
-    }
-
     static T Last<T>() where T : Component
     {
         return Host.Objects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Last(c => c != null);

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -9,27 +8,6 @@ using Xunit;
 /// </summary>
 public class GameRulesTests : World
 {
-    /// <summary>
-    /// Endless run from the main menu, past the intro, with 5000 coins. The director (after its
-    /// Start) and the gifts stay off, and the distance adds no score.
-    /// </summary>
-    static GameController InGame()
-    {
-        Game.Boot();
-        Game.Run("click Endless");
-        for (int i = 0; i < 500 && SceneManager.GetActiveScene().name != "3. Game"; i++)
-            Host.Frames(1);
-        Host.Frames(1);
-        GameDirector.instance.enabled = false;
-        PowerUpManager.instance.enabled = false;
-        for (int i = 0; i < 500 && (GameController.instance.isIntro || PlayerController.instance.transitionSequence); i++)
-            Host.Frames(1);
-        Assert.False(GameController.instance.isIntro);
-        GameController.instance.isShooting = false;
-        GameController.instance.scorePerDistance = 0f;
-        return GameController.instance;
-    }
-
     static DataContainer Data
     {
         get { return DataWrapper.Instance.DataContainer; }

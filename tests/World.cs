@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -49,6 +50,28 @@ public abstract class World : IDisposable
             Console.SetError(error);
         }
         return log.ToString();
+    }
+
+    /// <summary>
+    /// Endless run from the main menu, past the intro, the Player in its lane, with 5000 coins. The
+    /// director (after its Start) and the gifts stay off, the Player holds fire and the distance adds
+    /// no score, so only the test's own enemies act and the score moves by awards alone.
+    /// </summary>
+    protected static GameController InGame()
+    {
+        Game.Boot();
+        Game.Run("click Endless");
+        for (int i = 0; i < 500 && SceneManager.GetActiveScene().name != "3. Game"; i++)
+            Host.Frames(1);
+        Host.Frames(1);
+        GameDirector.instance.enabled = false;
+        PowerUpManager.instance.enabled = false;
+        for (int i = 0; i < 500 && (GameController.instance.isIntro || PlayerController.instance.transitionSequence); i++)
+            Host.Frames(1);
+        Assert.False(GameController.instance.isIntro);
+        GameController.instance.isShooting = false;
+        GameController.instance.scorePerDistance = 0f;
+        return GameController.instance;
     }
 
     /// <summary>The first live object of that name.</summary>
