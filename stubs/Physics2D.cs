@@ -11,7 +11,8 @@ namespace UnityEngine
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
 		internal static HashSet<(Collider2D, Collider2D)> overlaps = new HashSet<(Collider2D, Collider2D)>();
 
-		// one fixed step: rigidbody motion, then OnTriggerEnter2D for pairs that start to overlap
+		// one fixed step: rigidbody motion, then OnTriggerEnter2D for pairs that start to overlap,
+		// as in Unity only where one of the two is a trigger and one has a rigidbody
 		internal static void Step(float dt)
 		{
 			var colliders = new List<Collider2D>();
@@ -42,7 +43,7 @@ namespace UnityEngine
 					Collider2D b = colliders[j];
 					Rigidbody2D rb = b.attachedRigidbody;
 					if (a.go == b.go || (rb != null && (!rb.simulated || rb == ra))) continue;
-					if (!(a.isTrigger || b.isTrigger || ra != null || rb != null) || !Overlap(a, b)) continue;
+					if (!(a.isTrigger || b.isTrigger) || (ra == null && rb == null) || !Overlap(a, b)) continue;
 					now.Add((a, b));
 					if (!overlaps.Contains((a, b))) enters.Add((a, b));
 				}

@@ -68,21 +68,41 @@ public class GameClassTests : World
     }
 
     [Fact]
-    public void BarrierSpawnerIsDoneOnlyOnceItsBarrierIsGone()
+    public void SpawnedBarriersKeepFullHealthUntilShotTheSpawnerIsDoneOnceOneIsGoneAndTheRotatingOnePaysThePlayer()
     {
-        InGame();
+        GameController gc = InGame();
         BarrierSpawnerController spawner = BarrierSpawnerController.instance;
         Assert.True(spawner.isDone);
+        int full = spawner.difficultyGroups[0].health;
 
-        spawner.Spawn(0);
-        Host.Frames(10);
-        GameObject barrier = Last<BarrierController>().gameObject;
-        Assert.False(spawner.isDone);
+        // each kind in turn, fire held: its own lasers sweep its machines or its hub and spare them
+        foreach (GameObject prefab in spawner.barriers.ToArray())
+        {
+            spawner.barriers = new[] { prefab };
+            spawner.Spawn(0);
+            Host.Frames(100);
+            BarrierController barrier = Last<BarrierController>();
+            Assert.False(spawner.isDone);
+            if (barrier is RotatingBarrierController)
+                break;
+            Assert.Equal(new[] { full, full }, new[] { barrier.topMachine.health, barrier.bottomMachine.health });
+            Object.Destroy(barrier.gameObject);
+            Host.Frames(2);
+            Assert.True(spawner.isDone);
+        }
 
-        Object.Destroy(barrier);
+        // the rotating one, brought into Santa's lane, falls to his shots
+        RotatingBarrierController rotating = Last<RotatingBarrierController>();
+        Assert.Equal(full, rotating.health);
+        rotating.amplitude = 0f;
+        rotating.posY = PlayerController.instance.transform.position.y;
+        float score = gc.score;
+        gc.isShooting = true;
+        for (int i = 0; i < 500 && !rotating.isDead; i++)
+            Host.Frames(1);
         Host.Frames(2);
-        Assert.True(barrier == null);
-        Assert.True(spawner.isDone);
+        Assert.Equal(score + rotating.awardForKilling, gc.score);
+        Assert.Contains("text Points: 30", Game.Screen());
     }
 
     [Fact]
