@@ -91,7 +91,7 @@ public class BuildingGenerator : MonoBehaviour
             }
 
             //Ultima parte o bagam neaparat.
-            if (partIndex == skyscrapers[skyscraperIndex].level.Length - 1)
+            if (partIndex == skyscrapers[skyscraperIndex].level.Length - 1 && indexPerLevel > 0)
             {
                 break;
             }
@@ -160,7 +160,7 @@ public class BuildingGenerator : MonoBehaviour
             }
 
             //Ultima parte o bagam neaparat.
-            if (partIndex == skyscrapers[skyscraperIndex].level.Length - 1)
+            if (partIndex == skyscrapers[skyscraperIndex].level.Length - 1 && indexPerLevel > 0)
             {
                 break;
             }

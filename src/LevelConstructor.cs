@@ -271,9 +271,8 @@ public class LevelConstructor : MonoBehaviour
 
     void SpawnForeground()
     {
-        // foreground.Length must be above zero even for building types 1 and 2, which do not use
-        // the prefab list.
-        if (frontCounter < maxNumberOfFront && foreground.Length > 0)
+        // Only type 0 uses the prefab list; types 1 and 2 build procedurally.
+        if (frontCounter < maxNumberOfFront)
         {
             //Middle-height buildings
             if (typeOfBuildings == 1)
@@ -298,7 +297,7 @@ public class LevelConstructor : MonoBehaviour
                 frontEndNode.transform.parent = b.transform;
             }
             //Normal buildings
-            else if(typeOfBuildings == 0)
+            else if(typeOfBuildings == 0 && foreground.Length > 0)
             {
                 GameObject g = foreground[Random.Range(0, foreground.Length)].prefab;
                 g  = Instantiate(g, frontEndNode.transform.position + new Vector3(Random.Range(minDistanceFront, maxDistanceFront), 0, 0), Quaternion.identity);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Star strip stretched by the hero's speed; isWorking false removes every strip on its next
-/// update.
+/// update and clears the count.
 /// </summary>
 public class StarsController : ScrollingObject
 {
@@ -52,6 +52,8 @@ public class StarsController : ScrollingObject
         }
         else
         {
+            // Every strip goes on this path, so none is left to count.
+            numberOfStars = 0;
             Destroy(gameObject);
         }
 

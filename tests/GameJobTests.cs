@@ -362,7 +362,7 @@ public class GameJobTests : World
     }
 
     [Fact]
-    public void Job11_ZStartsAChaseTapsWinBothQuickTimeEventsTheMoonSceneIsSkippedAndFullHealthAndTheAwardFollow()
+    public void Job11_ZStartsAChaseTapsWinBothQuickTimeEventsTheMoonSceneIsSkippedAndFullHealthAndTheAwardFollowAndTheNextChaseHasItsStarsAgain()
     {
         Endless();
         Playing();
@@ -371,6 +371,7 @@ public class GameJobTests : World
         float score = GC.score;
         Run("key Z 1");
         Assert.Equal(1, HyperChase.instance.stage);
+        Until(() => Live<StarsController>().Count == StarsController.maxNumberOfStars, 100);
         Until(() => Game.FindButton("Tap") != null);
         Assert.Null(Game.FindButton("Pause"));
         Run("click Tap 11");
@@ -386,6 +387,10 @@ public class GameJobTests : World
         Assert.Equal(3, Santa.health);
         Assert.Equal(score + 500f, GC.score);
         Assert.NotNull(Game.FindButton("Pause"));
+        Assert.Empty(Live<StarsController>());
+
+        Run("key Z 1");
+        Until(() => Live<StarsController>().Count == StarsController.maxNumberOfStars, 100);
     }
 
     [Fact]
