@@ -87,7 +87,7 @@ public class PanelSwitcherController : MonoBehaviour
         }
 
         panel.anchoredPosition = targetPos;
-        panel.transform.localScale = targetScale;
+        panel.transform.localScale = new Vector3(targetScale.x, targetScale.y, 1f);
 
         runningCoroutines--;
     }
@@ -115,7 +115,7 @@ public class PanelSwitcherController : MonoBehaviour
         }
 
         panel.anchoredPosition = targetPos;
-        panel.transform.localScale = targetScale;
+        panel.transform.localScale = new Vector3(targetScale.x, targetScale.y, 1f);
 
         runningCoroutines--;
     }

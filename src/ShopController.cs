@@ -158,6 +158,13 @@ public class ShopController : MonoBehaviour
             PlayerController.instance.gameObject.SetActive(true);
         }
 
+        // Coming from the skins tab, the upper tag prices a santa; left in place, Buy would mark
+        // the set on show bought at the santa's price.
+        if (!SpriteChanger.instance.setEquipped)
+        {
+            DeleteUpperTag();
+        }
+
         /*
          *  Меняет состояние сыли на 'покупаем'
          */

@@ -96,7 +96,7 @@ public class SpriteChanger : MonoBehaviour
         lastSledgeIndex = DataWrapper.Instance.DataContainer.lastSledgeIndex;
         setEquipped = DataWrapper.Instance.DataContainer.setEquipped;
 
-        if (setEquipped == true)
+        if (setEquipped == true || currentSet != null)
         {
             CheckSkins();        
         }
@@ -164,6 +164,8 @@ public class SpriteChanger : MonoBehaviour
         {
             Destroy(transform.GetChild(i).gameObject);
         }
+        // The slides stop here without counting themselves out.
+        runningCoroutines = 0;
         if (lastSetIndex < 0)
         {
             setEquipped = false;
@@ -301,8 +303,8 @@ public class SpriteChanger : MonoBehaviour
     }
 
     /// <summary>
-    /// SmoothDamp toward y, then snap once within 0.05. Only y is animated; x and z are copied from
-    /// this object's own local position, not the target's.
+    /// SmoothDamp toward y, then snap once within 0.05. Only y is animated; x and z stay at zero,
+    /// where CheckSkins places the pieces.
     /// </summary>
     IEnumerator MoveY(GameObject target, float y, float time)
     {
@@ -312,10 +314,10 @@ public class SpriteChanger : MonoBehaviour
         while (Mathf.Abs(target.transform.localPosition.y - y) > 0.05f)
         {
             float newY = Mathf.SmoothDamp(target.transform.localPosition.y, y, ref currentVelocity, time);
-            target.transform.localPosition = new Vector3(transform.localPosition.x, newY, transform.localPosition.z);
+            target.transform.localPosition = new Vector3(0f, newY, 0f);
             yield return null;
         }
-        target.transform.localPosition = new Vector3(transform.localPosition.x, y, transform.localPosition.z);
+        target.transform.localPosition = new Vector3(0f, y, 0f);
         if (target.transform.localPosition.y <= -0.45f)
         {
             Destroy(target);
@@ -394,10 +396,10 @@ public class SpriteChanger : MonoBehaviour
         while (Mathf.Abs(target.transform.localPosition.x - x) > 0.05f)
         {
             float newX = Mathf.SmoothDamp(target.transform.localPosition.x, x, ref currentVelocity, time);
-            target.transform.localPosition = new Vector3(newX, transform.localPosition.y, transform.localPosition.z);
+            target.transform.localPosition = new Vector3(newX, 0f, 0f);
             yield return null;
         }
-        target.transform.localPosition = new Vector3(x, transform.localPosition.y, transform.localPosition.z);
+        target.transform.localPosition = new Vector3(x, 0f, 0f);
         if (target.transform.localPosition.x >= 2 || target.transform.localPosition.x <= -2)
         {
             Destroy(target);

@@ -54,6 +54,11 @@ public class SubMenuController : MonoBehaviour {
 
     }
 
+    // Slides stop here without counting themselves out, which would block every later swipe.
+    void OnDisable () {
+        numberOfCoroutines = 0;
+    }
+
     void Update () {
 
         if (Input.touchCount > 0) {
@@ -159,10 +164,9 @@ public class SubMenuController : MonoBehaviour {
         float currentVelocity = 0;
         RectTransform transObj = obj.GetComponent<RectTransform>();
 
-        // Snaps once within 2 units. The y value set during the slide is the world y, which
-        // differs from the anchored y.
+        // Snaps once within 2 units; the anchored y is kept during the slide.
         while (Mathf.Abs(transObj.anchoredPosition.x - position.x) > 2) {
-            transObj.anchoredPosition = new Vector2(Mathf.SmoothDamp(transObj.anchoredPosition.x, position.x, ref currentVelocity, slideTime), obj.transform.position.y);
+            transObj.anchoredPosition = new Vector2(Mathf.SmoothDamp(transObj.anchoredPosition.x, position.x, ref currentVelocity, slideTime), transObj.anchoredPosition.y);
             yield return null;
         }
 

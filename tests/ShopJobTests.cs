@@ -53,6 +53,27 @@ public class ShopJobTests : World
     }
 
     [Fact]
+    public void Job14_LeavingTheShopMidSlideLeavesTheNextVisitFreeToChange()
+    {
+        Game.Boot();
+        Run("click Shop", "frames 60", "click NextSanta", "click Back", "frames 2", "click Shop", "frames 60");
+        Run("click NextSanta", "frames 60");
+        Assert.Contains("wearing Elf_Santa", Game.Screen());
+    }
+
+    [Fact]
+    public void Job15_ASubMenuKeepsItsHeightWhileItSlides()
+    {
+        Game.Boot();
+        Run("click Shop", "frames 60", "click PowerUps");
+        // A screen-space canvas sits at the screen's centre in the world.
+        Named("ShopCanvas").transform.localPosition = new Vector3(0f, 540f, 0f);
+        Run("click SwipeRight", "frames 3");
+        Assert.Equal(0f, ((RectTransform)Named("SubMenu 1").transform).anchoredPosition.y);
+        Assert.Equal(0f, ((RectTransform)Named("SubMenu 2").transform).anchoredPosition.y);
+    }
+
+    [Fact]
     public void Job16_TheStoreGrantsNothingTheFreeCoinsAdPaysAndAnOwnedDoublerShowsBought()
     {
         Game.Boot();

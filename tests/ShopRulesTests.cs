@@ -27,6 +27,33 @@ public class ShopRulesTests : World
     }
 
     [Fact]
+    public void ASantaTagLeftOnTheSkinsTabIsNotSoldAsTheOwnedSet()
+    {
+        Game.Boot();
+        Data.sets.products[0].isBought = true;
+        SpriteChanger.instance.lastSetIndex = 0;
+        Run("click Shop", "frames 60", "click NextSanta", "frames 60", "click Sets", "frames 60");
+        Assert.Null(Game.FindButton("UpperTag"));
+        Assert.Equal(5000, Coins);
+    }
+
+    [Fact]
+    public void APreviewHoldingASetWhileNoneIsSavedShowsTheSavedSantaAndSledge()
+    {
+        Game.Boot();
+        GameObject changer = new GameObject("Changer");
+        changer.SetActive(false);
+        Object.Instantiate(Data.sets.products[0].prefab, Vector3.zero, Quaternion.identity, changer.transform);
+        changer.AddComponent<SpriteChanger>();
+        changer.SetActive(true);
+        string log = Logged(() => Run("frames 2"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal(2, changer.transform.childCount);
+        Assert.Equal("Original_Santa(Clone)", changer.transform.GetChild(0).name);
+        Assert.Equal("Original_Sledge(Clone)", changer.transform.GetChild(1).name);
+    }
+
+    [Fact]
     public void BuyWithTooFewCoinsBuysNothing()
     {
         Game.Boot();
