@@ -55,8 +55,8 @@ public class GaugeBarController : MonoBehaviour
 		} else {
 			// Whole seconds, then hundredths, e.g. 3.456 gives "3:46"; hundredths are not
 			// zero-padded, so 3.05 gives "3:5".
-			var sec = Math.Truncate(HyperChase.instance.QTEtimer);
-			var ms = Math.Round((HyperChase.instance.QTEtimer - sec) * 100);
+			var sec = Math.Truncate(Math.Round(HyperChase.instance.QTEtimer * 100) / 100);
+			var ms = Math.Round(HyperChase.instance.QTEtimer * 100) - sec * 100;
 			timer.text = sec.ToString() + ":" + ms.ToString();
 		}
 	}

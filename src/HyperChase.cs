@@ -629,7 +629,7 @@ public class HyperChase : MonoBehaviour {
 		}
 		if (animationTime <= 0f) {
 			// Stage 3 returns to stage 2, which respawns the jet, until firstQTEcount reaches
-			// firstQTEnum. The count is raised in MissleQTEPrepare.
+			// firstQTEnum. The count is raised in MissleQTEPrepare and cleared in Prepare.
 			if (firstQTEcount >= firstQTEnum) {
 				stage++;
 			} else {
@@ -736,7 +736,7 @@ public class HyperChase : MonoBehaviour {
 		//For stage 2 - 3
 
 		if ((QTEstate == -1) && (QTEscene == 0)) {
-			if (animationTime < missleExplodeTime) {
+			if (!missleExploded && animationTime < missleExplodeTime) {
 				missleAnimator.SetTrigger ("Explode");
 				missle.transform.GetChild (0).gameObject.SetActive (false);
 				missleExploded = true;
@@ -1159,6 +1159,7 @@ public class HyperChase : MonoBehaviour {
 	private void Prepare(){
 		isSkipped = false;
 		cobra = null;
+		firstQTEcount = 0;
 		// Saved so PlayAnimation can restore the normal rate outside shooting windows.
 		oldShootingSpeed = PlayerController.instance.shootingSpeed;
 		GameController.instance.isShooting = false;

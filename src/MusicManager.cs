@@ -86,7 +86,8 @@ public class MusicManager : MonoBehaviour
             source.volume = originalVolume;
         
         source.Stop();
-        source.PlayOneShot(clip);
+        source.clip = clip;
+        source.Play();
     }
 
     private void OnLevelWasLoaded(int level) 

@@ -12,6 +12,8 @@ public class QTE : MonoBehaviour
     public GameObject skipButton;
     public float fadeInTime = 0.5f;
     public float fadeOutTime = 0.5f;
+    // The fade running on each object, stopped when the opposite fade starts on it.
+    private Dictionary<GameObject, Coroutine> fades = new Dictionary<GameObject, Coroutine>();
 
     void Awake()
     {
@@ -32,7 +34,9 @@ public class QTE : MonoBehaviour
         {
             textIcon.color = new Color(textIcon.color.r, textIcon.color.g, textIcon.color.b, 0f);
         }
-        StartCoroutine(FadeIn(skipButton.transform.GetChild(0).gameObject));
+        if (fades.ContainsKey(textIcon.gameObject))
+            StopCoroutine(fades[textIcon.gameObject]);
+        fades[textIcon.gameObject] = StartCoroutine(FadeIn(skipButton.transform.GetChild(0).gameObject));
     }
 
     public void SkipButtonOff()
@@ -43,14 +47,18 @@ public class QTE : MonoBehaviour
         {
             textIcon.color = new Color(textIcon.color.r, textIcon.color.g, textIcon.color.b, 1f);
         }
-        StartCoroutine(FadeOut(skipButton.transform.GetChild(0).gameObject));
+        if (fades.ContainsKey(textIcon.gameObject))
+            StopCoroutine(fades[textIcon.gameObject]);
+        fades[textIcon.gameObject] = StartCoroutine(FadeOut(skipButton.transform.GetChild(0).gameObject));
     }
 
     public void QTEOn()
     {
         foreach (GameObject elem in elements)
         {
-            StartCoroutine(FadeIn(elem));
+            if (fades.ContainsKey(elem))
+                StopCoroutine(fades[elem]);
+            fades[elem] = StartCoroutine(FadeIn(elem));
         }
         tapButton.SetActive(true);
     }
@@ -62,7 +70,9 @@ public class QTE : MonoBehaviour
         tapButton.SetActive(false);
         foreach (GameObject elem in elements)
         {
-            StartCoroutine(FadeOut(elem));
+            if (fades.ContainsKey(elem))
+                StopCoroutine(fades[elem]);
+            fades[elem] = StartCoroutine(FadeOut(elem));
         }
     }
 

@@ -405,6 +405,46 @@ public class GameJobTests : World
     }
 
     [Fact]
+    public void Job11_EachChasePlaysAllItsMissileQuickTimeEventsAndAGaugeWonBeforeItShowedFadesAway()
+    {
+        Endless();
+        Playing();
+        HyperChase.instance.firstQTEnum = 2;
+        for (int chase = 0; chase < 2; chase++)
+        {
+            Run("key Z 1");
+            int missiles = 0;
+            Until(() =>
+            {
+                if (Game.FindButton("Tap") != null)
+                {
+                    missiles++;
+                    Run("click Tap 11", "frames 150");
+                    Assert.DoesNotContain("image Gauge", Game.Screen());
+                }
+                return Game.FindButton("Skip") != null;
+            }, 3000);
+            Assert.Equal(2, missiles);
+            Run("click Skip");
+            Until(() => Game.FindButton("Tap") != null);
+            Run("click Tap 11");
+            Until(() => HyperChase.instance.stage == 0, 2000);
+        }
+    }
+
+    [Fact]
+    public void Job11_ALostChaseKillsSantaOnceSoARevivalRightAfterItHolds()
+    {
+        Endless();
+        Playing();
+        Run("key Z 1");
+        Until(() => Game.FindButton("Revive") != null);
+        Run("click Revive", "frames 50");
+        Assert.Equal(3, Santa.health);
+        Assert.False(GC.isDeathMenu);
+    }
+
+    [Fact]
     public void Job12_AfterTheStoryLevelsTimeTheOutroSavesScoresAndMoneyAndTheNewspaperShowsThemAndUnlocksTheNextCity()
     {
         Game.Boot();
@@ -490,6 +530,9 @@ public class GameJobTests : World
         Until(() => Scene == "3. Game" && GC != null);
         Host.Frames(1);
         Assert.Equal("game", music.lastPlayed.name);
+        // the track is the looping source's own clip, not a one-shot that ends after one pass
+        Assert.Equal("game", music.clip.name);
+        Assert.True(music.loop);
         Playing();
         Run("key Z 1", "frames 10");
         Assert.Equal("hyperchase", music.lastPlayed.name);
