@@ -108,10 +108,13 @@ public class FlyingEnemiesController : MonoBehaviour {
 
 	/// <summary>
 	/// Marking both flags done lets GameDirector.CheckSubWaveState move on even though the spawn
-	/// coroutine was stopped mid-group.
+	/// coroutine was stopped mid-group; that group's counters are reset, so it spawns in full when
+	/// picked again.
 	/// </summary>
 	void OnDisable(){
 		StopAllCoroutines();
+		if(currentGroup > 0)
+			groups[currentGroup].RefreshEnemiesSpawned();
 		isFinished = true;
 		isDone = true;
 	}
@@ -165,8 +168,8 @@ public class FlyingEnemiesController : MonoBehaviour {
 		while(currentGroup > 0){
 			SpawnGroup(currentGroup, difficulty);
 
-			// Advances by the fixed step once per rendered frame, since the loop yields null.
-			currentTimer += Time.fixedDeltaTime;
+			// Advances by the frame's time, since the loop yields null once per frame.
+			currentTimer += Time.deltaTime;
 
 			// Once the longest entry's schedule has run out, the counters reset so the group can
 			// be picked again, and -1 ends the loop.

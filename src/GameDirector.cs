@@ -49,7 +49,7 @@ public class GameDirector : MonoBehaviour {
         /// Cumulative weights in the order mine, bird, barrier, helicopter. Disallowed types are
         /// left out of the roll range, and the remaining weights keep their relative odds. With all
         /// four at 0.25 and both allowed: below 0.25 gives 0, below 0.5 gives 1, below 0.75 gives
-        /// 2, otherwise 3. BeginNewSubWave maps 0 to FlyingEnemiesController, 1 to MineSpawner, 2
+        /// 2, otherwise 3. BeginNewSubWave maps 0 to MineSpawner, 1 to FlyingEnemiesController, 2
         /// to barriers and 3 to helicopters.
         /// </summary>
         public int GetRandomEnemy(){
@@ -216,8 +216,8 @@ public class GameDirector : MonoBehaviour {
 		currentState = waves[difficulty].GetRandomEnemy();
 
 		switch(currentState){
-			case 0: FlyingEnemiesController.instance.Spawn(difficulty); break;
-			case 1: MineSpawner.instance.Spawn(difficulty); break;
+			case 0: MineSpawner.instance.Spawn(difficulty); break;
+			case 1: FlyingEnemiesController.instance.Spawn(difficulty); break;
 			case 2: BarrierSpawnerController.instance.Spawn(difficulty); break;
 			case 3: HelicopterSpawnController.instance.SpawnHelicopter(difficulty); break;
 		}
@@ -230,8 +230,8 @@ public class GameDirector : MonoBehaviour {
 		bool result = false;
 		
 		switch(currentState){
-			case 0: result = FlyingEnemiesController.instance.isDone; break;
-			case 1: result = MineSpawner.instance.isDone; break;
+			case 0: result = MineSpawner.instance.isDone; break;
+			case 1: result = FlyingEnemiesController.instance.isDone; break;
 			case 2: result = BarrierSpawnerController.instance.isDone; break;
 			case 3: result = HelicopterSpawnController.instance.isDone; break;
 		}
@@ -249,7 +249,7 @@ public class GameDirector : MonoBehaviour {
 			difficulty = waves.Length - 1;
 		}
 		
-		stage = -1;
+		stage = 0;
 	}
 	
 	/// <summary>

@@ -106,7 +106,7 @@ public class MineSpawner : MonoBehaviour
         float timer = 0f;
         while (number >= 0)
         {
-            timer += Time.fixedDeltaTime;
+            timer += Time.deltaTime;
             if(timer > difficultyGroups[currentGroup].spawnDelay)
             {
                 SpawnMine(difficulty);

@@ -47,7 +47,7 @@ public class ProjectileBehaviour : MonoBehaviour
         owner = _owner;
     }
 
-    void Update()
+    void FixedUpdate()
     {
         if (rb2D.simulated)
         {

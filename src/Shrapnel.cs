@@ -39,6 +39,7 @@ public class Shrapnel : EnemyController
     private void Awake()
     {
         rb2D = GetComponent<Rigidbody2D>();
+        previuosPosition = transform.position;
     }
     // Проверяем и задаем вращение по меньшей оси, так как при столкновении мы
     // задаем импульс
@@ -58,8 +59,8 @@ public class Shrapnel : EnemyController
                 gotDirection = true;
                 rb2D.AddTorque(Random.Range(minTorque, maxTorque));
             }
-            // On the first frame previuosPosition still holds zero, so any nonzero x counts as
-            // motion away from the origin.
+            // previuosPosition starts at the spawn position, so the first frame compares against
+            // where the shrapnel appeared.
             previuosPosition = transform.position;
         }
         // Проверка на количество жизней

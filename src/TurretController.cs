@@ -146,12 +146,12 @@ public class TurretController : EnemyController
         float _t = 1;
         if(_untilSquare > 0)
         {
-            // With g negative this root is the rising-side crossing of the target height; for v =
-            // 8, g = -9.81 and dy = 0 it gives t = 0.
-            _t = (-projectileVerticalSpeed + Mathf.Sqrt(_untilSquare)) / _gravity;
+            // With g negative this root is the rising-side crossing of the target height when the
+            // hero is above; at or below it that crossing is not ahead in time, so the falling side
+            // is taken: for v = 8, g = -9.81 and dy = 0 it gives t = 1.63.
+            _t = (-projectileVerticalSpeed + (_dy > 0 ? 1 : -1) * Mathf.Sqrt(_untilSquare)) / _gravity;
         }
 
-        // When t is 0 this division yields infinity.
         projectileHorizontalSpeed = _dx / _t;
     }
 

@@ -176,10 +176,69 @@ public class GameRulesTests : World
         director.hyperChaseStartLevel = 99;
         int last = director.waves.Length - 1;
 
+        // the new difficulty opens at its stage 0: its least enemies and longest delays
         NextWave(director, 0, director.waves[0].stages);
         Assert.Equal(1, director.difficulty);
+        Assert.Equal(0, director.stage);
+        Assert.Equal(director.waves[1].minEnemiesInWave, director.subwaves);
+        Assert.Equal(director.waves[1].maxInWaveDelay, director.currentInDelay, 4);
+        Assert.Equal(director.waves[1].maxBetweenDelay, director.currentBetweenDelay, 4);
         NextWave(director, last, director.waves[last].stages);
         Assert.Equal(last, director.difficulty);
+    }
+
+    static int Alive<T>() where T : Component
+    {
+        return Host.Objects().Count(g => g.activeInHierarchy && g.GetComponent<T>() != null);
+    }
+
+    [Fact]
+    public void AllOfTheMineChanceBringsMinesAndNoBirds()
+    {
+        InGame();
+        GameDirector director = GameDirector.instance;
+        GameDirector.Wave wave = director.waves[0];
+        wave.mineChance = 1f;
+        wave.birdChance = 0f;
+        director.subwaves = 1;
+        director.currentState = -1;
+        director.timer = -1f;
+        director.enabled = true;
+        Host.Frames(60);
+        Assert.True(Alive<MineController>() > 0);
+        Assert.Equal(0, Alive<FlyingEnemy>());
+    }
+
+    [Fact]
+    public void SpawnersKeepTheirScheduleInGameTimeSoAPauseSpawnsNothing()
+    {
+        InGame();
+        FlyingEnemiesController.instance.Spawn(0);
+        MineSpawner.instance.Spawn(0);
+        Run("click Pause", "frames 20");
+        Assert.Equal(0f, Time.timeScale);
+        int birds = Alive<FlyingEnemy>(), mines = Alive<MineController>();
+        Host.Frames(300);
+        Assert.Equal(birds, Alive<FlyingEnemy>());
+        Assert.Equal(mines, Alive<MineController>());
+    }
+
+    // ---- TurretController ----
+
+    [Fact]
+    public void TurretLobsTowardAHeroAtOrBelowItsHeight()
+    {
+        InGame();
+        Vector3 hero = PlayerController.instance.transform.position;
+        foreach (float above in new[] { 0f, 2f })
+        {
+            TurretController turret = Object.Instantiate(GroundEnemyControllers.instance.groundHeavyEnemies[0],
+                hero + new Vector3(6f, above, 0f), Quaternion.identity).GetComponent<TurretController>();
+            Host.Frames(2);
+            Assert.True(float.IsFinite(turret.projectileHorizontalSpeed));
+            Assert.True(turret.projectileHorizontalSpeed < 0f);
+            Object.Destroy(turret.gameObject);
+        }
     }
 
     // ---- HyperChase ----
