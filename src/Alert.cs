@@ -46,6 +46,8 @@ public class Alert : MonoBehaviour
         source.clip = Else;
         source.Play();
 
+		// A fade-out still running would hide the sign again.
+		StopAllCoroutines();
 		StartCoroutine(FadeIn(alertSign));
     }
 
@@ -55,6 +57,7 @@ public class Alert : MonoBehaviour
         source.Stop();
         source.Pause();
 
+		StopAllCoroutines();
 		StartCoroutine(FadeOut(alertSign));
     }
 

@@ -24,6 +24,8 @@ public class BlurController : MonoBehaviour
 
     public void BlurOn(float time) 
     {
+        // A fade still running, or a pending DisableBlur, would fight this one.
+        StopAllCoroutines();
         blur.enabled = true;
 
         StartCoroutine(ChangeDownsample(1, time));
@@ -32,6 +34,7 @@ public class BlurController : MonoBehaviour
 
     public void BlurOff(float time) 
     {
+        StopAllCoroutines();
         StartCoroutine(ChangeDownsample(0, time));
         StartCoroutine(ChangeSize(0, time));
         // The blur component is disabled only after the full fade time, so the fade-out is
@@ -64,10 +67,11 @@ public class BlurController : MonoBehaviour
     private IEnumerator ChangeSize(float size, float time) 
     {
         float currentVelocity = 0f;
-        // Stops within 0.05 of the target size, since SmoothDamp never lands exactly.
+        // Stops within 0.05 of the target size, since SmoothDamp never lands exactly. Unscaled
+        // time, as a pause freezes time right after turning the blur on.
         while (Mathf.Abs(size - blur.blurSize) > 0.05) 
         {
-            blur.blurSize = Mathf.SmoothDamp(blur.blurSize, size, ref currentVelocity, time);
+            blur.blurSize = Mathf.SmoothDamp(blur.blurSize, size, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime);
             yield return null;
         }
     }

@@ -10,6 +10,7 @@ public class GamePause : MonoBehaviour {
 	public List<GameObject> elemenets;
 	bool canFadeIn = true;
 	bool canFadeOut;
+	int fadesOut;
 	GameObject panelHorizontalLayout;
 	public bool paused;
 	public float time = 0.02f;
@@ -58,6 +59,7 @@ public class GamePause : MonoBehaviour {
 			// and SmoothDamp's scaled delta time.
 			Time.timeScale = 1f;
             StopAllCoroutines();
+			fadesOut = 0;
 			StripesController.instance.InstantStripesOff();
 			BlurController.instance.BlurOff(time);
 			foreach (GameObject obj in elemenets) {
@@ -86,7 +88,8 @@ public class GamePause : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Recursively fades in the object and every child; each child needs an Image or a Text.
+	/// Recursively fades in the object and every child, on unscaled time since the pause freezes
+	/// time; each child needs an Image or a Text.
 	/// </summary>
 	IEnumerator FadeIn(GameObject obj) {
 		while (canFadeIn == false);
@@ -102,37 +105,37 @@ public class GamePause : MonoBehaviour {
 
 		Image img = obj.GetComponent<Image>();
 
-	    // "Background" objects approach alpha 0.1569 instead of 1, but the loop exits only near 1.
+	    // "Background" objects fade in only to alpha 0.1569 instead of 1.
 	    if (obj.name == "Background") { 
 			if (img == null) {
 				Text txt1 = obj.GetComponent<Text>();
-				while (Mathf.Abs(txt1.color.a - 1) > 0.01f) {
+				while (Mathf.Abs(txt1.color.a - 0.1569f) > 0.01f) {
 					txt1.color = new Color(txt1.color.r, txt1.color.g, txt1.color.b, 
-					Mathf.SmoothDamp(txt1.color.a, 0.1569f, ref currentVelocity, time));
+					Mathf.SmoothDamp(txt1.color.a, 0.1569f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
 					yield return null;
 				}
-				txt1.color = new Color(txt1.color.r, txt1.color.g, txt1.color.b, 1f);
+				txt1.color = new Color(txt1.color.r, txt1.color.g, txt1.color.b, 0.1569f);
 			} else {
-				while (Mathf.Abs(img.color.a - 1) > 0.01f) {
+				while (Mathf.Abs(img.color.a - 0.1569f) > 0.01f) {
 					img.color = new Color(img.color.r, img.color.g, img.color.b, 
-					Mathf.SmoothDamp(img.color.a, 0.1569f, ref currentVelocity, time));
+					Mathf.SmoothDamp(img.color.a, 0.1569f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
 					yield return null;
 				}
-				img.color = new Color(img.color.r, img.color.g, img.color.b, 1f);
+				img.color = new Color(img.color.r, img.color.g, img.color.b, 0.1569f);
 			}
 	    } else {
 			if (img == null) {
 				Text txt2 = obj.GetComponent<Text>();
 				while (Mathf.Abs(txt2.color.a - 1) > 0.01f) {
 					txt2.color = new Color(txt2.color.r, txt2.color.g, txt2.color.b, 
-					Mathf.SmoothDamp(txt2.color.a, 1f, ref currentVelocity, time));
+					Mathf.SmoothDamp(txt2.color.a, 1f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
 					yield return null;
 				}
 				txt2.color = new Color(txt2.color.r, txt2.color.g, txt2.color.b, 1f);
 			} else {
 				while (Mathf.Abs(img.color.a - 1) > 0.01f) {
 					img.color = new Color(img.color.r, img.color.g, img.color.b, 
-					Mathf.SmoothDamp(img.color.a, 1f, ref currentVelocity, time));
+					Mathf.SmoothDamp(img.color.a, 1f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
 					yield return null;
 				}
 				img.color = new Color(img.color.r, img.color.g, img.color.b, 1f);
@@ -144,6 +147,7 @@ public class GamePause : MonoBehaviour {
 	/// Children fade first; objects whose name contains "Mute" are hidden at once instead of faded.
 	/// </summary>
 	IEnumerator FadeOut(GameObject obj) {
+		fadesOut++;
 		if (obj.transform.childCount > 0) {
 			for (int i = 0; i < obj.transform.childCount; i++) {
 				StartCoroutine(FadeOut(obj.transform.GetChild(i).gameObject));
@@ -171,9 +175,9 @@ public class GamePause : MonoBehaviour {
 		} else {
 			obj.SetActive(false);
 		}
-		// Every finishing FadeOut hides the shared layout panel, so it goes off as soon as any one
-		// object ends.
-		panelHorizontalLayout.SetActive(false);
+		// The shared layout panel goes off once the last object's fade has ended.
+		if (--fadesOut == 0)
+			panelHorizontalLayout.SetActive(false);
 	}
 
 	public void Continue() {

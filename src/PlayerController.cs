@@ -310,24 +310,24 @@ public class PlayerController : MonoBehaviour
 
             if (verticalState > 0)
             {
-                // Velocity builds up frame after frame while a key is held and is only capped by
-                // the screen-edge checks below.
-                move += Vector2.up * GameController.instance.PlayerVerticalSpeed;
+                // Velocity builds up by PlayerVerticalSpeed per fixed step of time while a key is
+                // held and is only capped by the screen-edge checks below.
+                move += Vector2.up * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
             }
 
             if (verticalState < 0)
             {
-                move += Vector2.down * GameController.instance.PlayerVerticalSpeed;
+                move += Vector2.down * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
             }
 
             if (horizontalState < 0)
             {
-                move += Vector2.left * GameController.instance.PlayerVerticalSpeed;
+                move += Vector2.left * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
             }
 
             if (horizontalState > 0)
             {
-                move += Vector2.right * GameController.instance.PlayerVerticalSpeed;
+                move += Vector2.right * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
             }
 
             verticalState = 0;
@@ -420,9 +420,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        // Uses fixedDeltaTime though this runs in Update, so speed per frame does not follow the
-        // frame rate.
-        Vector2 pNewPosition = (Vector2)this.transform.position + move * Time.fixedDeltaTime;
+        Vector2 pNewPosition = (Vector2)this.transform.position + move * Time.deltaTime;
 
         if (GameController.instance != null && GameController.instance.isPlayerMove)
         {

@@ -24,8 +24,9 @@ public class Score : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Picks the step from the ratio of real to shown score. When currentScore is 0 (as after
-	/// Start) the integer division throws, and a ratio of 500 or more keeps the previous step.
+	/// Picks the step from the ratio of real to shown score. While currentScore is 0 (as after
+	/// Start) the float ratio is infinite or NaN, passing neither of the first two tests, and the
+	/// largest step is taken; a ratio of 500 or more keeps the previous step.
 	/// </summary>
 	public void ScoreStepCalculation () {
 		if (GameController.instance.score / currentScore < 20) {
@@ -34,7 +35,7 @@ public class Score : MonoBehaviour {
 		else if (GameController.instance.score / currentScore < 100) {
 			scoreStep = 5;
 		}
-		else if (GameController.instance.score / currentScore < 500) {
+		else if (currentScore == 0 || GameController.instance.score / currentScore < 500) {
 			scoreStep = 25;
 		}
 	}

@@ -84,7 +84,7 @@ public class ShieldController : EnemyController
                 elfForDeletion.Add(elf);
             }
         }
-        if(elves.Count != elfForDeletion.Count && currentNumberOfElves == 0)
+        if(elves.Count != elfForDeletion.Count && elfForDeletion.Count == 0)
         {
             anim.SetTrigger("ShieldOff");
         }
@@ -247,7 +247,8 @@ public class ShieldController : EnemyController
         var current = 0;
         var next = elves.Count - 1;
 
-        while (true)
+        // A hit between two rotations can shrink the list below current; the spread then ends.
+        while (current < elves.Count)
         {
             if (canRotateNext)
             {

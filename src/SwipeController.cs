@@ -68,18 +68,18 @@ public class SwipeController : MonoBehaviour
 
                         if(touch.phase == TouchPhase.Began) 
                         {
-                            touches[i].touchStartTime = Time.time;
-                            touches[i].touchStartPos = touch.position;
+                            touches[touch.fingerId].touchStartTime = Time.time;
+                            touches[touch.fingerId].touchStartPos = touch.position;
                         }
                         else if(touch.phase == TouchPhase.Ended) 
                         {
-                            touches[i].touchEndTime = Time.time;
-                            touches[i].touchEndPos = touch.position;
+                            touches[touch.fingerId].touchEndTime = Time.time;
+                            touches[touch.fingerId].touchEndPos = touch.position;
 
-                            // Screen-space delta and duration of the touch from Began to Ended at
-                            // the same array index.
-                            Swipe(touches[i].touchEndPos - touches[i].touchStartPos, 
-                                touches[i].touchEndTime - touches[i].touchStartTime);
+                            // Screen-space delta and duration of the touch from Began to Ended of
+                            // the same finger.
+                            Swipe(touches[touch.fingerId].touchEndPos - touches[touch.fingerId].touchStartPos, 
+                                touches[touch.fingerId].touchEndTime - touches[touch.fingerId].touchStartTime);
                         }
                     }
 

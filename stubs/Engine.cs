@@ -269,6 +269,8 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)Engine.time; } }
 		public static float deltaTime { get; internal set; } = 0.02f;
+		/// <summary>Every frame here lasts 0.02 s of real time, whatever timeScale.</summary>
+		public static float unscaledDeltaTime { get { return 0.02f; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }

@@ -241,6 +241,7 @@ namespace UnityEngine
 	{
 		public const float Deg2Rad = (float)Math.PI / 180f;
 		public const float Rad2Deg = 180f / (float)Math.PI;
+		public const float Infinity = float.PositiveInfinity;
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int i) { return Math.Abs(i); }
@@ -262,19 +263,30 @@ namespace UnityEngine
 		/// <summary>Critically damped spring toward target over Time.deltaTime; it never overshoots and only nears the target.</summary>
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			float deltaTime = Time.deltaTime;
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
+		}
+
+		/// <summary>The same over the given deltaTime (e.g. Time.unscaledDeltaTime), the distance held to maxSpeed * smoothTime.</summary>
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		{
 			smoothTime = Math.Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
 			float x = omega * deltaTime;
 			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
 			float change = current - target;
+			float goal = target;
+			if (Math.Abs(change) > maxSpeed * smoothTime)
+			{
+				change = Math.Sign(change) * maxSpeed * smoothTime;
+				target = current - change;
+			}
 			float temp = (currentVelocity + omega * change) * deltaTime;
 			currentVelocity = (currentVelocity - omega * temp) * exp;
 			float output = target + (change + temp) * exp;
-			if (target - current > 0f == output > target)
+			if (goal - current > 0f == output > goal)
 			{
-				output = target;
-				currentVelocity = (output - target) / deltaTime;
+				output = goal;
+				currentVelocity = (output - goal) / deltaTime;
 			}
 			return output;
 		}

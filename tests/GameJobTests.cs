@@ -150,6 +150,32 @@ public class GameJobTests : World
     }
 
     [Fact]
+    public void Job5_TwoFingersOnTheRightEachSwipeIsMeasuredFromItsOwnFingersStart()
+    {
+        Endless();
+        Playing();
+        // finger 0 rests on the right half, finger 1 swipes up beside it; finger 0 lifts first
+        Touch rest = new Touch { fingerId = 0, position = new Vector2(1600f, 750f), phase = TouchPhase.Began };
+        Touch swipe = new Touch { fingerId = 1, position = new Vector2(1600f, 300f), phase = TouchPhase.Began };
+        Host.SetTouches(rest);
+        Host.Frames(1);
+        rest.phase = TouchPhase.Stationary;
+        Host.SetTouches(rest, swipe);
+        Host.Frames(1);
+        rest.phase = TouchPhase.Ended;
+        swipe.phase = TouchPhase.Moved;
+        Host.SetTouches(rest, swipe);
+        Host.Frames(1);
+        swipe.phase = TouchPhase.Ended;
+        swipe.position = new Vector2(1600f, 700f);
+        Host.SetTouches(swipe);
+        Host.Frames(1);
+        Host.SetTouches();
+        Until(() => !Santa.transitionSequence);
+        Assert.Equal(1, GC.stage);
+    }
+
+    [Fact]
     public void Job6_TheMuzzleFiresProjectilesThatDamageAnEnemyAndItsKillAwardsScoreWithAPopup()
     {
         Endless();
@@ -269,6 +295,19 @@ public class GameJobTests : World
         Playing();
         Assert.Equal(3, Santa.health);
         Assert.Equal(2000f, Data.reviveCost);
+    }
+
+    [Fact]
+    public void Job8_DyingAgainSoonAfterAReviveKeepsTheDeathMenuBlurred()
+    {
+        Endless();
+        Playing();
+        Shot(3);
+        Run("click Revive");
+        Shot(3);
+        Run("frames 150");
+        Assert.True(GC.isDeathMenu);
+        Assert.True(Camera.main.GetComponent<BlurOptimized>().enabled);
     }
 
     [Fact]

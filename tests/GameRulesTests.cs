@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The rules the gameplay jobs rest on, by part (GameController, GameDirector, HyperChase,
-/// DeathMenu, PlayerController), through the real classes in the example's "3. Game" scene.
+/// DeathMenu, PlayerController, ShieldController, Score), through the real classes in the example's
+/// "3. Game" scene.
 /// </summary>
 public class GameRulesTests : World
 {
@@ -291,5 +292,78 @@ public class GameRulesTests : World
         player.ShieldOn();
         Assert.False(shield.activeSelf);
         Assert.Equal(0, player.shieldCurrentNumber);
+    }
+
+    [Fact]
+    public void PausedMidLaneChangeSantaHoldsStillAndArrivesAfterTheResume()
+    {
+        GameController gc = InGame();
+        PlayerController player = PlayerController.instance;
+        int stage = gc.stage;
+        Run("key V 1", "click Pause", "frames 5");
+        Assert.Equal(0f, Time.timeScale);
+        float y = player.transform.position.y;
+        Run("frames 50");
+        Assert.Equal(y, player.transform.position.y);
+        Assert.True(player.transitionSequence);
+
+        Run("click Pause");
+        for (int i = 0; i < 500 && player.transitionSequence; i++)
+            Host.Frames(1);
+        Assert.False(player.transitionSequence);
+        Assert.Equal(player.middleY, player.transform.position.y);
+        Assert.NotEqual(stage, gc.stage);
+    }
+
+    // ---- ShieldController ----
+
+    [Fact]
+    public void HitsBetweenTheSpreadsRotationsShrinkTheRingAndLosingTheLastElfOtherwiseDropsTheShield()
+    {
+        InGame();
+        Data.upgradeInfo.upgrades.Find(u => u.key == "ShieldHP").currentLevel = 1;
+        PlayerController.instance.ShieldOn();
+        ShieldController shield = ShieldController.instance;
+        for (int i = 0; i < 500 && (shield.currentNumberOfElves < 4 || shield.isLocked); i++)
+            Host.Frames(1);
+        Host.Frames(1);
+        Assert.Equal(4, shield.currentNumberOfElves);
+
+        // each hit lands as soon as the spread lets it, the last one in the middle of a spread
+        string log = Logged(() =>
+        {
+            for (int hit = 0; hit < 3; hit++)
+            {
+                for (int i = 0; i < 500 && !shield.canDeleteElf; i++)
+                    Host.Frames(1);
+                shield.DeleteElf();
+            }
+            Host.Frames(300);
+        });
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal(1, shield.currentNumberOfElves);
+        Assert.True(shield.gameObject.activeSelf);
+
+        // the last elf goes out of the view and is gone: the empty shield goes down
+        Object.Destroy(shield.elves[0].gameObject);
+        Host.Frames(100);
+        Assert.False(shield.gameObject.activeSelf);
+    }
+
+    // ---- Score ----
+
+    [Fact]
+    public void ShownScoreCountsUpFromZeroInStepsToTheScore()
+    {
+        GameController gc = InGame();
+        Score score = Named("Score").GetComponent<Score>();
+        // as the Score starts with no step of its own
+        score.scoreStep = 0;
+        score.Start();
+        gc.AddScore(100f);
+        Host.Frames(1);
+        Assert.Equal(25, score.currentScore);
+        Host.Frames(200);
+        Assert.Equal((int)gc.score, score.currentScore);
     }
 }
