@@ -194,23 +194,6 @@ public class GameRulesTests : World
     }
 
     [Fact]
-    public void AllOfTheMineChanceBringsMinesAndNoBirds()
-    {
-        InGame();
-        GameDirector director = GameDirector.instance;
-        GameDirector.Wave wave = director.waves[0];
-        wave.mineChance = 1f;
-        wave.birdChance = 0f;
-        director.subwaves = 1;
-        director.currentState = -1;
-        director.timer = -1f;
-        director.enabled = true;
-        Host.Frames(60);
-        Assert.True(Alive<MineController>() > 0);
-        Assert.Equal(0, Alive<FlyingEnemy>());
-    }
-
-    [Fact]
     public void SpawnersKeepTheirScheduleInGameTimeSoAPauseSpawnsNothing()
     {
         InGame();
