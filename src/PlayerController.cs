@@ -308,26 +308,28 @@ public class PlayerController : MonoBehaviour
         if (GameController.instance != null && !transitionSequence && GameController.instance.stage != 3 && GameController.instance.isPlayerControls)
         {
 
+            // Velocity builds up by PlayerVerticalSpeed per fixed step of time while a key is held
+            // and is only capped by the screen-edge checks below.
+            float steps = Time.deltaTime / Time.fixedDeltaTime;
+
             if (verticalState > 0)
             {
-                // Velocity builds up by PlayerVerticalSpeed per fixed step of time while a key is
-                // held and is only capped by the screen-edge checks below.
-                move += Vector2.up * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
+                move += Vector2.up * GameController.instance.PlayerVerticalSpeed * steps;
             }
 
             if (verticalState < 0)
             {
-                move += Vector2.down * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
+                move += Vector2.down * GameController.instance.PlayerVerticalSpeed * steps;
             }
 
             if (horizontalState < 0)
             {
-                move += Vector2.left * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
+                move += Vector2.left * GameController.instance.PlayerVerticalSpeed * steps;
             }
 
             if (horizontalState > 0)
             {
-                move += Vector2.right * GameController.instance.PlayerVerticalSpeed * (Time.deltaTime / Time.fixedDeltaTime);
+                move += Vector2.right * GameController.instance.PlayerVerticalSpeed * steps;
             }
 
             verticalState = 0;

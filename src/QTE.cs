@@ -34,9 +34,7 @@ public class QTE : MonoBehaviour
         {
             textIcon.color = new Color(textIcon.color.r, textIcon.color.g, textIcon.color.b, 0f);
         }
-        if (fades.ContainsKey(textIcon.gameObject))
-            StopCoroutine(fades[textIcon.gameObject]);
-        fades[textIcon.gameObject] = StartCoroutine(FadeIn(skipButton.transform.GetChild(0).gameObject));
+        Fade(textIcon.gameObject, FadeIn(skipButton.transform.GetChild(0).gameObject));
     }
 
     public void SkipButtonOff()
@@ -47,18 +45,14 @@ public class QTE : MonoBehaviour
         {
             textIcon.color = new Color(textIcon.color.r, textIcon.color.g, textIcon.color.b, 1f);
         }
-        if (fades.ContainsKey(textIcon.gameObject))
-            StopCoroutine(fades[textIcon.gameObject]);
-        fades[textIcon.gameObject] = StartCoroutine(FadeOut(skipButton.transform.GetChild(0).gameObject));
+        Fade(textIcon.gameObject, FadeOut(skipButton.transform.GetChild(0).gameObject));
     }
 
     public void QTEOn()
     {
         foreach (GameObject elem in elements)
         {
-            if (fades.ContainsKey(elem))
-                StopCoroutine(fades[elem]);
-            fades[elem] = StartCoroutine(FadeIn(elem));
+            Fade(elem, FadeIn(elem));
         }
         tapButton.SetActive(true);
     }
@@ -70,10 +64,15 @@ public class QTE : MonoBehaviour
         tapButton.SetActive(false);
         foreach (GameObject elem in elements)
         {
-            if (fades.ContainsKey(elem))
-                StopCoroutine(fades[elem]);
-            fades[elem] = StartCoroutine(FadeOut(elem));
+            Fade(elem, FadeOut(elem));
         }
+    }
+
+    void Fade(GameObject obj, IEnumerator fade)
+    {
+        if (fades.ContainsKey(obj))
+            StopCoroutine(fades[obj]);
+        fades[obj] = StartCoroutine(fade);
     }
 
     /// <summary>

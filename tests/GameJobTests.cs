@@ -64,11 +64,6 @@ public class GameJobTests : World
         Host.Frames(1);
     }
 
-    static List<T> Live<T>() where T : Component
-    {
-        return Host.Objects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
-    }
-
     static int Count(string screen, string line)
     {
         return screen.Split('\n').Count(l => l.StartsWith(line));

@@ -188,11 +188,6 @@ public class GameRulesTests : World
         Assert.Equal(last, director.difficulty);
     }
 
-    static int Alive<T>() where T : Component
-    {
-        return Host.Objects().Count(g => g.activeInHierarchy && g.GetComponent<T>() != null);
-    }
-
     [Fact]
     public void SpawnersKeepTheirScheduleInGameTimeSoAPauseSpawnsNothing()
     {
@@ -201,10 +196,10 @@ public class GameRulesTests : World
         MineSpawner.instance.Spawn(0);
         Run("click Pause", "frames 20");
         Assert.Equal(0f, Time.timeScale);
-        int birds = Alive<FlyingEnemy>(), mines = Alive<MineController>();
+        int birds = Live<FlyingEnemy>().Count, mines = Live<MineController>().Count;
         Host.Frames(300);
-        Assert.Equal(birds, Alive<FlyingEnemy>());
-        Assert.Equal(mines, Alive<MineController>());
+        Assert.Equal(birds, Live<FlyingEnemy>().Count);
+        Assert.Equal(mines, Live<MineController>().Count);
     }
 
     // ---- TurretController ----

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -78,6 +80,12 @@ public abstract class World : IDisposable
     protected static GameObject Named(string name)
     {
         return Host.Objects().Find(go => go.name == name);
+    }
+
+    /// <summary>The components of that type on active objects.</summary>
+    protected static List<T> Live<T>() where T : Component
+    {
+        return Host.Objects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
     }
 
     public void Dispose()
