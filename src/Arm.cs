@@ -39,13 +39,13 @@ public class Arm : MonoBehaviour
 
     float RightCalculateAngleLinear()
     {
-        Vector2 v2 = (Vector2)(PlayerController.instance.transform.position - transform.position);
+        Vector2 v2 = PlayerController.instance.transform.position - transform.position;
         return Vector2.SignedAngle(Vector2.right, v2);
     }
 
     float CalculateAngleLinear()
     {
-        Vector2 v2 = (Vector2)(PlayerController.instance.transform.position - transform.position);
+        Vector2 v2 = PlayerController.instance.transform.position - transform.position;
         return Vector2.SignedAngle(Vector2.left,v2);
     }
 }

@@ -280,7 +280,7 @@ public class GameController : MonoBehaviour {
         DataWrapper.Instance.DataContainer.currentNumberOfRevives += 1;
         // The next revive costs baseReviveCost * reviveMultiplier^revives. Example: base 100,
         // multiplier 2, after 3 revives the cost is 800.
-        DataWrapper.Instance.DataContainer.reviveCost = DataWrapper.Instance.DataContainer.baseReviveCost * (float)Mathf.Pow((float)DataWrapper.Instance.DataContainer.reviveMultiplier, (float)DataWrapper.Instance.DataContainer.currentNumberOfRevives);
+        DataWrapper.Instance.DataContainer.reviveCost = DataWrapper.Instance.DataContainer.baseReviveCost * Mathf.Pow(DataWrapper.Instance.DataContainer.reviveMultiplier, DataWrapper.Instance.DataContainer.currentNumberOfRevives);
 
         isDeathMenu = false;
 
@@ -314,7 +314,7 @@ public class GameController : MonoBehaviour {
             fixedScore += amount;
         } else if (stageOneScore == maxStageScore && stageTwoScore == maxStageScore) {
             DataWrapper.Instance.DataContainer.currentNumberOfStages += 1;
-            maxStageScore = DataWrapper.Instance.DataContainer.baseStageScore * Mathf.Pow((float)DataWrapper.Instance.DataContainer.stageScoreMultiplier, (float)DataWrapper.Instance.DataContainer.currentNumberOfStages);
+            maxStageScore = DataWrapper.Instance.DataContainer.baseStageScore * Mathf.Pow(DataWrapper.Instance.DataContainer.stageScoreMultiplier, DataWrapper.Instance.DataContainer.currentNumberOfStages);
             fixedScore += stageOneScore;
             fixedScore += stageTwoScore;
             score = fixedScore;

@@ -459,7 +459,7 @@ public class HyperChase : MonoBehaviour {
 		}
 			
 		//Instantiate jet on right from the camera
-		Vector3 jetPosition = (Vector3)((Vector2)Camera.main.transform.position + (Vector2.left * chaseSantaBehindCameraX));
+		Vector3 jetPosition = (Vector2)Camera.main.transform.position + (Vector2.left * chaseSantaBehindCameraX);
 		jetPosition.y--;
 		jetPosition.x += fighterJetSpawnBehindX;
 		fighterJetInstance = Instantiate (fighterJet, jetPosition, Quaternion.identity);
@@ -1111,7 +1111,7 @@ public class HyperChase : MonoBehaviour {
 		}
 		// The jet spawns at camera.x + chaseSantaBehindCameraX − fighterJetSpawnBehindX, one unit
 		// below. The defaults 4 and 10 give camera.x − 6, to the left.
-		Vector3 jetPosition = (Vector3)((Vector2)Camera.main.transform.position + (Vector2.right * chaseSantaBehindCameraX));
+		Vector3 jetPosition = (Vector2)Camera.main.transform.position + (Vector2.right * chaseSantaBehindCameraX);
 		jetPosition.y--;
 		jetPosition.x -= fighterJetSpawnBehindX;
 		fighterJetInstance = Instantiate (fighterJet, jetPosition, Quaternion.identity);
@@ -1125,7 +1125,7 @@ public class HyperChase : MonoBehaviour {
 
 	//stage 1 region
 	private void AccelerationStage(){
-		Vector2 cameraVector = (Vector2)(PlayerController.instance.transform.position - Camera.main.transform.position);
+		Vector2 cameraVector = PlayerController.instance.transform.position - Camera.main.transform.position;
 		// The camera closes on Santa at a constant cameraMoveSpeed and snaps once within
 		// cameraInstantMoveThreshold. This stops a fixed-size step from overshooting back and
 		// forth.

@@ -150,7 +150,7 @@ public class MuzzleChanger : MonoBehaviour
 
             Vector2 forwardMovement = new Vector2(moveX, moveY);
 
-            GameObject temp = (GameObject)Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
+            GameObject temp = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
             ProjectileBehaviour tempProjectile = temp.GetComponent<ProjectileBehaviour>();
 
             float spread = PlayerController.instance.spread;
@@ -163,7 +163,7 @@ public class MuzzleChanger : MonoBehaviour
 
             if (PlayerController.instance.isPowerUpShooting)
             {
-                temp = (GameObject)Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
+                temp = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
                 tempProjectile = temp.GetComponent<ProjectileBehaviour>();
 
                 tempProjectile.damage = damage;
@@ -172,7 +172,7 @@ public class MuzzleChanger : MonoBehaviour
                 Vector2 additionalSpread = new Vector2(0.5f, 1f);
                 tempProjectile.Fire((forwardVector + additionalSpread).normalized * PlayerController.instance.projectileSpeed + forwardMovement, PlayerController.instance.gameObject);
 
-                temp = (GameObject)Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
+                temp = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
                 tempProjectile = temp.GetComponent<ProjectileBehaviour>();
 
                 tempProjectile.damage = damage;

@@ -281,7 +281,7 @@ public class PlayerController : MonoBehaviour
         {
             // Holding the button sets the target every frame; Vector2.zero means "no target", so a
             // click at the world origin is ignored.
-            target = (Vector2)mainCamera.ScreenToWorldPoint(Input.mousePosition);
+            target = mainCamera.ScreenToWorldPoint(Input.mousePosition);
         }
 
         if (transitionSequence || !GameController.instance.isPlayerControls)

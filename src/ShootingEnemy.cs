@@ -65,7 +65,7 @@ public class ShootingEnemy : EnemyController
         GameObject _clone = Instantiate(projectile, arm.transform.position, arm.transform.rotation);
 
         ProjectileBehaviour _projectile = _clone.GetComponent<ProjectileBehaviour>();
-        _projectile.Fire((Vector3)(direction * projectileSpeed), gameObject);
+        _projectile.Fire(direction * projectileSpeed, gameObject);
         _projectile.damage = damage;
     }
 }

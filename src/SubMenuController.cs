@@ -47,9 +47,9 @@ public class SubMenuController : MonoBehaviour {
             instance = this;
         }
 
-        rightPosition = (Vector3)rightPositionGameObject.GetComponent<RectTransform>().anchoredPosition;
+        rightPosition = rightPositionGameObject.GetComponent<RectTransform>().anchoredPosition;
         centerPosition = Vector3.zero;
-        leftPosition = (Vector3)leftPositionGameObject.GetComponent<RectTransform>().anchoredPosition;
+        leftPosition = leftPositionGameObject.GetComponent<RectTransform>().anchoredPosition;
 
 
     }
