@@ -77,9 +77,8 @@ public class IceShardBehaviour : MonoBehaviour
                     return;
 
                 // сделать наносим урон
-                GameObject _hero = collision.gameObject;
                 // Assumes every object tagged Player carries a PlayerController.
-                PlayerController _enemyController = _hero.GetComponent<PlayerController>();
+                PlayerController _enemyController = collision.gameObject.GetComponent<PlayerController>();
                 _enemyController.Damage(damage, owner);
                 if (animator != null)
                 {
@@ -98,8 +97,7 @@ public class IceShardBehaviour : MonoBehaviour
             else if(collision.gameObject.tag.Equals("Enemy"))
             {
                 // оно не может стрелять по владельцу
-                GameObject _enemy = collision.gameObject;
-                EnemyController _enemyController = _enemy.GetComponent<EnemyController>();
+                EnemyController _enemyController = collision.gameObject.GetComponent<EnemyController>();
                 // если у врага есть компонент, наносим урон
                 if (_enemyController != null)
                 {

@@ -91,8 +91,7 @@ public class ProjectileBehaviour : MonoBehaviour
                     return;
                 }
 
-                var player = collision.gameObject;
-                var playerController = player.GetComponent<PlayerController>();
+                var playerController = collision.gameObject.GetComponent<PlayerController>();
                 playerController.Damage(damage, owner);
 
                 if (animator != null)
@@ -109,8 +108,7 @@ public class ProjectileBehaviour : MonoBehaviour
             }
             else if (collision.gameObject.tag == "Enemy" && !ignoreEnemies)
             {
-                var enemy = collision.gameObject;
-                var enemyController = enemy.GetComponent<EnemyController>();
+                var enemyController = collision.gameObject.GetComponent<EnemyController>();
 
                 if (enemyController != null)
                 {

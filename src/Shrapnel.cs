@@ -90,9 +90,8 @@ public class Shrapnel : EnemyController
                     return;
 
                 // сделать наносим урон
-                GameObject _player = collision.gameObject;
                 // Assumes every object tagged Player carries a PlayerController.
-                PlayerController _playerController = _player.GetComponent<PlayerController>();
+                PlayerController _playerController = collision.gameObject.GetComponent<PlayerController>();
 
                 // рандомный урон из диапазона
                 _playerController.Damage(Random.Range(minDamage, maxDamage), owner);
@@ -102,8 +101,7 @@ public class Shrapnel : EnemyController
             else if (collision.gameObject.tag.Equals("Enemy"))
             {
                 // оно не может стрелять по владельцу
-                GameObject _enemy = collision.gameObject;
-                EnemyController _enemyController = _enemy.GetComponent<EnemyController>();
+                EnemyController _enemyController = collision.gameObject.GetComponent<EnemyController>();
                 // если у врага есть компонент, наносим урон
                 if (_enemyController != null)
                 {
