@@ -6,7 +6,7 @@ using UnityEngine;
 public class Arm : MonoBehaviour
 {
     GameObject head;
-    ShootingEnemy en;
+    ShootingEnemy shootingEnemy;
 
 
     private void Awake()
@@ -14,7 +14,7 @@ public class Arm : MonoBehaviour
         // The arm's parent must carry ShootingEnemy.
         head = transform.parent.gameObject;
 
-        en = head.GetComponent<ShootingEnemy>();
+        shootingEnemy = head.GetComponent<ShootingEnemy>();
     }
 
     private void Update()
@@ -24,11 +24,11 @@ public class Arm : MonoBehaviour
         // range applies the same way on both sides.
         if (PlayerController.instance.transform.position.x < transform.position.x)
         {
-            transform.rotation = Quaternion.Euler(0, 0, Mathf.Clamp(CalculateAngleLinear(), en.minAngle, en.maxAngle));
+            transform.rotation = Quaternion.Euler(0, 0, Mathf.Clamp(CalculateAngleLinear(), shootingEnemy.minAngle, shootingEnemy.maxAngle));
         }
         else
         {
-            transform.rotation = Quaternion.Euler(0, 180, Mathf.Clamp( -RightCalculateAngleLinear(),  en.minAngle, en.maxAngle));
+            transform.rotation = Quaternion.Euler(0, 180, Mathf.Clamp( -RightCalculateAngleLinear(),  shootingEnemy.minAngle, shootingEnemy.maxAngle));
         }
     }
 
@@ -39,13 +39,13 @@ public class Arm : MonoBehaviour
 
     float RightCalculateAngleLinear()
     {
-        Vector2 v2 = PlayerController.instance.transform.position - transform.position;
-        return Vector2.SignedAngle(Vector2.right, v2);
+        Vector2 toPlayer = PlayerController.instance.transform.position - transform.position;
+        return Vector2.SignedAngle(Vector2.right, toPlayer);
     }
 
     float CalculateAngleLinear()
     {
-        Vector2 v2 = PlayerController.instance.transform.position - transform.position;
-        return Vector2.SignedAngle(Vector2.left,v2);
+        Vector2 toPlayer = PlayerController.instance.transform.position - transform.position;
+        return Vector2.SignedAngle(Vector2.left,toPlayer);
     }
 }

@@ -67,7 +67,7 @@ public class PanelSwitcherController : MonoBehaviour
         RectTransform panel = panels[index];
 
         float currentVelocity = 0f;
-        float currentVelocity1 = 0f;
+        float scaleVelocity = 0f;
 
         // Every panel shifts 270 units per step, regardless of the public position fields.
         Vector2 targetPos = new Vector2(panel.anchoredPosition.x + 270f, 0f);
@@ -80,7 +80,7 @@ public class PanelSwitcherController : MonoBehaviour
         {
             panel.anchoredPosition = new Vector2(Mathf.SmoothDamp(panel.anchoredPosition.x, targetPos.x, ref currentVelocity, time), 0f);
             
-            float xy = Mathf.SmoothDamp(panel.transform.localScale.x, targetScale.x, ref currentVelocity1, time);
+            float xy = Mathf.SmoothDamp(panel.transform.localScale.x, targetScale.x, ref scaleVelocity, time);
             panel.transform.localScale = new Vector3(xy, xy, 1f);
 
             yield return null;
@@ -99,7 +99,7 @@ public class PanelSwitcherController : MonoBehaviour
         RectTransform panel = panels[index];
 
         float currentVelocity = 0f;
-        float currentVelocity1 = 0f;
+        float scaleVelocity = 0f;
 
         Vector2 targetPos = new Vector2(panel.anchoredPosition.x - 270f, 0f);
         Vector2 targetScale = new Vector2(1f - Mathf.Abs(centerIndex - index) * 0.2f, 1f - Mathf.Abs(centerIndex - index) * 0.2f);
@@ -108,7 +108,7 @@ public class PanelSwitcherController : MonoBehaviour
         {
             panel.anchoredPosition = new Vector2(Mathf.SmoothDamp(panel.anchoredPosition.x, targetPos.x, ref currentVelocity, time), 0f);
 
-            float xy = Mathf.SmoothDamp(panel.transform.localScale.x, targetScale.x, ref currentVelocity1, time);
+            float xy = Mathf.SmoothDamp(panel.transform.localScale.x, targetScale.x, ref scaleVelocity, time);
             panel.transform.localScale = new Vector3(xy, xy, 1f);
 
             yield return null;

@@ -30,7 +30,7 @@ public class ShieldController : EnemyController
     public int elvesPerDelete = 2;
 
     private bool canRotateNext = true;
-    private bool condition = true;
+    private bool isChangingAngle = true;
     private bool calledSetSpeed = false;
     public bool canDeleteElf = true;
     public int elvesToDelete = 0;
@@ -66,7 +66,7 @@ public class ShieldController : EnemyController
         {
             DeleteElf();
         }
-        Crutch();
+        RemoveDestroyedElves();
         if (elvesToDelete > 0)
         {
             elvesToDelete--;
@@ -74,21 +74,21 @@ public class ShieldController : EnemyController
         }
     }
 
-    private void Crutch()
+    private void RemoveDestroyedElves()
     {
-        var elfForDeletion = new List<Elf>();
+        var aliveElves = new List<Elf>();
         foreach(var elf in elves)
         {
             if(elf.gameObject != null && elf.script != null)
             {
-                elfForDeletion.Add(elf);
+                aliveElves.Add(elf);
             }
         }
-        if(elves.Count != elfForDeletion.Count && elfForDeletion.Count == 0)
+        if(elves.Count != aliveElves.Count && aliveElves.Count == 0)
         {
             anim.SetTrigger("ShieldOff");
         }
-        elves = elfForDeletion;
+        elves = aliveElves;
         currentNumberOfElves = elves.Count;
     }
 
@@ -102,7 +102,7 @@ public class ShieldController : EnemyController
         currentNumberOfElves = 0;
         canRotateNext = true;
         calledSetSpeed = false;
-        condition = true;
+        isChangingAngle = true;
         canDeleteElf = true;
         elvesToDelete = 0;
         elves = new List<Elf>();
@@ -153,7 +153,7 @@ public class ShieldController : EnemyController
     {
         if (currentNumberOfElves > 0)
         {
-            condition = false;
+            isChangingAngle = false;
             if (canDeleteElf)
             {
 
@@ -270,7 +270,7 @@ public class ShieldController : EnemyController
     {
         canRotateNext = false;
         canDeleteElf = false;
-        condition = true;
+        isChangingAngle = true;
 
         var angle = 0f;
 
@@ -293,7 +293,7 @@ public class ShieldController : EnemyController
             behind.script.SetSpeedSmoothly(normalRotationSpeed / 3, 0.1f);
         }
 
-        while (condition)
+        while (isChangingAngle)
         {
             if (behind.gameObject.transform.rotation.eulerAngles.z > infront.gameObject.transform.rotation.eulerAngles.z)
             {
@@ -301,7 +301,7 @@ public class ShieldController : EnemyController
                 {
                     behind.script.StopChangingSpeed();
                     behind.script.SetSpeed(normalRotationSpeed);
-                    condition = false;
+                    isChangingAngle = false;
                 }
             }
             else
@@ -310,7 +310,7 @@ public class ShieldController : EnemyController
                 {
                     behind.script.StopChangingSpeed();
                     behind.script.SetSpeed(normalRotationSpeed);
-                    condition = false;
+                    isChangingAngle = false;
                 }
             }
 
