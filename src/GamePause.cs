@@ -108,13 +108,13 @@ public class GamePause : MonoBehaviour {
 	    // "Background" objects fade in only to alpha 0.1569 instead of 1.
 	    if (obj.name == "Background") { 
 			if (img == null) {
-				Text txt1 = obj.GetComponent<Text>();
-				while (Mathf.Abs(txt1.color.a - 0.1569f) > 0.01f) {
-					txt1.color = new Color(txt1.color.r, txt1.color.g, txt1.color.b, 
-					Mathf.SmoothDamp(txt1.color.a, 0.1569f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
+				Text txt = obj.GetComponent<Text>();
+				while (Mathf.Abs(txt.color.a - 0.1569f) > 0.01f) {
+					txt.color = new Color(txt.color.r, txt.color.g, txt.color.b, 
+					Mathf.SmoothDamp(txt.color.a, 0.1569f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
 					yield return null;
 				}
-				txt1.color = new Color(txt1.color.r, txt1.color.g, txt1.color.b, 0.1569f);
+				txt.color = new Color(txt.color.r, txt.color.g, txt.color.b, 0.1569f);
 			} else {
 				while (Mathf.Abs(img.color.a - 0.1569f) > 0.01f) {
 					img.color = new Color(img.color.r, img.color.g, img.color.b, 
@@ -125,13 +125,13 @@ public class GamePause : MonoBehaviour {
 			}
 	    } else {
 			if (img == null) {
-				Text txt2 = obj.GetComponent<Text>();
-				while (Mathf.Abs(txt2.color.a - 1) > 0.01f) {
-					txt2.color = new Color(txt2.color.r, txt2.color.g, txt2.color.b, 
-					Mathf.SmoothDamp(txt2.color.a, 1f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
+				Text txt = obj.GetComponent<Text>();
+				while (Mathf.Abs(txt.color.a - 1) > 0.01f) {
+					txt.color = new Color(txt.color.r, txt.color.g, txt.color.b, 
+					Mathf.SmoothDamp(txt.color.a, 1f, ref currentVelocity, time, Mathf.Infinity, Time.unscaledDeltaTime));
 					yield return null;
 				}
-				txt2.color = new Color(txt2.color.r, txt2.color.g, txt2.color.b, 1f);
+				txt.color = new Color(txt.color.r, txt.color.g, txt.color.b, 1f);
 			} else {
 				while (Mathf.Abs(img.color.a - 1) > 0.01f) {
 					img.color = new Color(img.color.r, img.color.g, img.color.b, 

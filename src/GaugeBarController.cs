@@ -56,8 +56,8 @@ public class GaugeBarController : MonoBehaviour
 			// Whole seconds, then hundredths, e.g. 3.456 gives "3:46"; hundredths are not
 			// zero-padded, so 3.05 gives "3:5".
 			var sec = Math.Truncate(Math.Round(HyperChase.instance.QTEtimer * 100) / 100);
-			var ms = Math.Round(HyperChase.instance.QTEtimer * 100) - sec * 100;
-			timer.text = sec.ToString() + ":" + ms.ToString();
+			var hundredths = Math.Round(HyperChase.instance.QTEtimer * 100) - sec * 100;
+			timer.text = sec.ToString() + ":" + hundredths.ToString();
 		}
 	}
 

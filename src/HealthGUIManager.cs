@@ -54,16 +54,16 @@ public class HealthGUIManager : MonoBehaviour
 
     void SpawnHearts()
     {
-        Vector3 tempVector = new Vector3(23f, -28f, 0f);
+        Vector3 heartPosition = new Vector3(23f, -28f, 0f);
         // One heart per point of max health, 32 units apart from x = 23 (23, 55, 87...), numbered
         // from 1.
         for (int i = 0; i < PlayerController.instance.maxHealth; i++)
         {
-            GameObject temp = Instantiate(heartPrefab, this.transform);
-            temp.GetComponent<RectTransform>().localPosition = tempVector;
-            hearts.Add(temp);
+            GameObject heart = Instantiate(heartPrefab, this.transform);
+            heart.GetComponent<RectTransform>().localPosition = heartPosition;
+            hearts.Add(heart);
             hearts[i].GetComponent<HeartController>().number = i + 1;
-            tempVector = new Vector3(tempVector.x + 32f, tempVector.y, tempVector.z);
+            heartPosition = new Vector3(heartPosition.x + 32f, heartPosition.y, heartPosition.z);
         }
     }
 }

@@ -78,8 +78,8 @@ public class IceShardBehaviour : MonoBehaviour
 
                 // сделать наносим урон
                 // Assumes every object tagged Player carries a PlayerController.
-                PlayerController _enemyController = collision.gameObject.GetComponent<PlayerController>();
-                _enemyController.Damage(damage, owner);
+                PlayerController _playerController = collision.gameObject.GetComponent<PlayerController>();
+                _playerController.Damage(damage, owner);
                 if (animator != null)
                 {
                     animator.SetTrigger("Explode");

@@ -234,8 +234,8 @@ public class LevelConstructor : MonoBehaviour
             if (typeOfBuildings == 0 && midground.Length > 0)
             {
                 //Spawns a new midground
-                GameObject smth = Instantiate(midground[Random.Range(0, midground.Length)].prefab, midEndNode.transform.position + new Vector3(Random.Range(minDistanceMid, maxDistanceMid), 0, 0), Quaternion.identity);
-                midEndNode = smth.transform.GetChild(0).gameObject;
+                GameObject building = Instantiate(midground[Random.Range(0, midground.Length)].prefab, midEndNode.transform.position + new Vector3(Random.Range(minDistanceMid, maxDistanceMid), 0, 0), Quaternion.identity);
+                midEndNode = building.transform.GetChild(0).gameObject;
 
                 midCounter++;
             }

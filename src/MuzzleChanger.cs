@@ -150,34 +150,34 @@ public class MuzzleChanger : MonoBehaviour
 
             Vector2 forwardMovement = new Vector2(moveX, moveY);
 
-            GameObject temp = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
-            ProjectileBehaviour tempProjectile = temp.GetComponent<ProjectileBehaviour>();
+            GameObject projectile = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
+            ProjectileBehaviour projectileBehaviour = projectile.GetComponent<ProjectileBehaviour>();
 
             float spread = PlayerController.instance.spread;
             // Spread is applied to each axis before normalising, so it tilts the direction without
             // changing the speed.
             Vector2 randomSpread = new Vector2(Random.Range(-spread, spread), Random.Range(-spread, spread));
 
-            tempProjectile.damage = damage;
-            tempProjectile.Fire((forwardVector + randomSpread).normalized * PlayerController.instance.projectileSpeed + forwardMovement, PlayerController.instance.gameObject);
+            projectileBehaviour.damage = damage;
+            projectileBehaviour.Fire((forwardVector + randomSpread).normalized * PlayerController.instance.projectileSpeed + forwardMovement, PlayerController.instance.gameObject);
 
             if (PlayerController.instance.isPowerUpShooting)
             {
-                temp = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
-                tempProjectile = temp.GetComponent<ProjectileBehaviour>();
+                projectile = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
+                projectileBehaviour = projectile.GetComponent<ProjectileBehaviour>();
 
-                tempProjectile.damage = damage;
+                projectileBehaviour.damage = damage;
                 // Power-up shots go at fixed angles: (1,0)+(0.5,1) normalises to about 56 degrees
                 // up, and the next one the same down.
                 Vector2 additionalSpread = new Vector2(0.5f, 1f);
-                tempProjectile.Fire((forwardVector + additionalSpread).normalized * PlayerController.instance.projectileSpeed + forwardMovement, PlayerController.instance.gameObject);
+                projectileBehaviour.Fire((forwardVector + additionalSpread).normalized * PlayerController.instance.projectileSpeed + forwardMovement, PlayerController.instance.gameObject);
 
-                temp = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
-                tempProjectile = temp.GetComponent<ProjectileBehaviour>();
+                projectile = Instantiate(projectilePrefab, barrel.transform.position, Quaternion.identity);
+                projectileBehaviour = projectile.GetComponent<ProjectileBehaviour>();
 
-                tempProjectile.damage = damage;
+                projectileBehaviour.damage = damage;
                 additionalSpread = new Vector2(0.5f, -1f);
-                tempProjectile.Fire((forwardVector + additionalSpread).normalized * PlayerController.instance.projectileSpeed + forwardMovement, PlayerController.instance.gameObject);
+                projectileBehaviour.Fire((forwardVector + additionalSpread).normalized * PlayerController.instance.projectileSpeed + forwardMovement, PlayerController.instance.gameObject);
             }
         }
     }

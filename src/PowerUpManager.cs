@@ -35,8 +35,8 @@ public class PowerUpManager : MonoBehaviour
         // Gifts have no parent, so these are world coordinates.
         float randomPosX = Random.Range(minSpawnDistance, maxSpawnDistance);
 
-        Vector3 localPos = new Vector3(randomPosX, randomHeight, 0.0f);
-        GameObject gift = Instantiate(info.prefab, localPos, Quaternion.identity);
+        Vector3 spawnPos = new Vector3(randomPosX, randomHeight, 0.0f);
+        GameObject gift = Instantiate(info.prefab, spawnPos, Quaternion.identity);
 
         Indicator.instance.AddGift(gift, info.isRed);
 

@@ -99,9 +99,9 @@ public class PowerupPanel : MonoBehaviour
     public void RestoreAll()
     {
         // Copied because Substract decrements numberOfAdded during the loop.
-        int t = numberOfAdded;
+        int numberToRestore = numberOfAdded;
 
-        for (int i = 0; i < t; i++)
+        for (int i = 0; i < numberToRestore; i++)
             Substract();
 
         numberOfAdded = 0;

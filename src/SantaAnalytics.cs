@@ -19,22 +19,22 @@ public class SantaAnalytics : MonoBehaviour
     public static void WasBought(int index, string what)
     {
 
-        string s = string.Empty;
+        string boughtItem = string.Empty;
 
         if (what == "santa")
-        { s = DataWrapper.Instance.DataContainer.santas.GetProduct(index).prefab.name; }
+        { boughtItem = DataWrapper.Instance.DataContainer.santas.GetProduct(index).prefab.name; }
         else if (what == "set")
-        { s = DataWrapper.Instance.DataContainer.sets.GetProduct(index).prefab.name; }
+        { boughtItem = DataWrapper.Instance.DataContainer.sets.GetProduct(index).prefab.name; }
         else if (what == "sledge")
-        { s = DataWrapper.Instance.DataContainer.sledges.GetProduct(index).prefab.name; }
+        { boughtItem = DataWrapper.Instance.DataContainer.sledges.GetProduct(index).prefab.name; }
         else
-        { s = index.ToString(); }
+        { boughtItem = index.ToString(); }
 
         // The kind string is the parameter key, so each kind reports under its own name;
         // unrecognized kinds send the index as text.
         Analytics.CustomEvent("wasBought", new Dictionary<string, object>
 		{
-			{ what, s},
+			{ what, boughtItem},
 			
 		});
 

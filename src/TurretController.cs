@@ -141,15 +141,15 @@ public class TurretController : EnemyController
 
         // The discriminant of dy = v·t + g·t²/2; when it is not positive the target height is out
         // of reach and t stays 1.
-        float _untilSquare = projectileVerticalSpeed * projectileVerticalSpeed + 2 * _gravity * _dy;
+        float _discriminant = projectileVerticalSpeed * projectileVerticalSpeed + 2 * _gravity * _dy;
 
         float _t = 1;
-        if(_untilSquare > 0)
+        if(_discriminant > 0)
         {
             // With g negative this root is the rising-side crossing of the target height when the
             // hero is above; at or below it that crossing is not ahead in time, so the falling side
             // is taken: for v = 8, g = -9.81 and dy = 0 it gives t = 1.63.
-            _t = (-projectileVerticalSpeed + (_dy > 0 ? 1 : -1) * Mathf.Sqrt(_untilSquare)) / _gravity;
+            _t = (-projectileVerticalSpeed + (_dy > 0 ? 1 : -1) * Mathf.Sqrt(_discriminant)) / _gravity;
         }
 
         projectileHorizontalSpeed = _dx / _t;
